@@ -1,0 +1,39 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace SafeKeeper
+{
+    /// <summary>
+    /// Hour glass helper class
+    /// </summary>
+    public class HourGlass : IDisposable
+    {
+        /// <summary>
+        /// Whether the cursor displayed is an hourglass
+        /// </summary>
+        public static bool Enabled
+        {
+            get { return Cursor.Current == Cursors.WaitCursor; }
+            set
+            {
+                if (value != Enabled)
+                {
+                    Cursor.Current = value ? Cursors.WaitCursor : Cursors.Arrow;
+                    Form mainLoop = Form.ActiveForm;
+                    if (mainLoop != null)
+                    {
+                        if (!mainLoop.IsDisposed && mainLoop.Handle != IntPtr.Zero)
+                            SendMessage(mainLoop.Handle, 0x0020, mainLoop.Handle, (IntPtr)1);
+                    }
+                }
+            }
+        }
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        static extern IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+        public void Dispose()
+        {
+            Enabled = false;
+        }
+    }
+}
