@@ -105,6 +105,209 @@ namespace SafeKeeper
         [DllImport("user32.dll")]
         private static extern bool SetForegroundWindow(IntPtr hWnd);
 
+        public FormMain()
+        {
+            InitializeComponent();
+            ThumbPrint = new List<string>();
+            SKData.MainForm = this;
+            CardDetected = new SKData.CardInserted(LoadCard);
+            CardRemoved = new SKData.CardExtracted(ResetCard);
+            MAX_SERVICE_PETITIONS = 10;
+
+            // restore the saved window
+            if (AppSettings.Default.WindowPosition != System.Drawing.Point.Empty)
+            {
+                this.StartPosition = FormStartPosition.Manual;
+                this.Location = AppSettings.Default.WindowPosition;
+            }
+            this.WindowState = (FormWindowState)AppSettings.Default.WindowState;
+            view_type = (MainView)AppSettings.Default.ViewType;
+            update_window_state = true;
+        }
+
+        private void FormMain_Shown(object sender, EventArgs e)
+        {
+            if (!ShowEula())
+            {
+                exiting = true;
+                Application.Exit();
+                return;
+            }
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && !SmartCardServiceRunning())
+            {
+                MessageBox.Show(Translator.Translate(MessagesStrings.errorservicenotrunning), Translator.Translate(MessagesStrings.error),
+                    MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
+            DetectReaders();
+        }
+
+        private void LoadCard()
+        {
+            bool authenticated = SKData.Smartcard.CardAuthenticate();
+            if (!authenticated && !SKData.PinLocked)
+            {
+                using (var pin = new FormPin(false))
+                {
+                    while (!authenticated && !SKData.PinLocked && pin.ShowDialog(this) == DialogResult.Yes)
+                    {
+                        authenticated = SKData.Smartcard.CardAuthenticate(pin.Pin, false);
+                        if (!authenticated && !SKData.PinLocked)
+                        {
+                            MessageBox.Show(SKData.Smartcard.AuthenticationError(), Translator.Translate(MessagesStrings.error),
+                                MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        }
+                    }
+                }
+            }
+            if (!authenticated)
+            {
+                ControlButtons(false);
+                if (!SKData.PinLocked) return;
+                // the PIN is unblocked from the tools
+                button_tools.Enabled = true;
+                MessageBox.Show(Translator.Translate(MessagesStrings.pinblocked), Translator.Translate(MessagesStrings.warning),
+                    MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            using (var hourGlass = new HourGlass())
+            {
+                SetStatus(Translator.Translate(MessagesStrings.bookopen));
+                if (!SKData.Smartcard.ReadCard())
+                {
+                    SetStatus(Translator.Translate(MessagesStrings.bookerror));
+                    return;
+                }
+                ControlButtons(true);
+                ShowView();
+                SetStatus(Translator.Translate(MessagesStrings.cardinserted));
+                Notify(this.Text, Translator.Translate(MessagesStrings.cardinserted), 500);
+            }
+        }
+
+        private void ShowView()
+        {
+            switch (view_type)
+            {
+                case MainView.Book:
+                    RefreshBook();
+                    break;
+                case MainView.Files:
+                    RefreshFiles();
+                    break;
+                case MainView.Certificates:
+                    ShowCertificates();
+                    break;
+            }
+        }
+
+        private void button_delete_Click(object sender, EventArgs e)
+        {
+            listView_card_KeyDown(sender, new KeyEventArgs(Keys.Delete));
+        }
+
+        private void button_tools_Click(object sender, EventArgs e)
+        {
+            using (var tools = new FormTools())
+            {
+                tools.ShowDialog(this);
+            }
+            // read the card again, unless it was removed
+            if (SKData.Smartcard.Status != CardStatus.Error) LoadCard();
+        }
+
+        private void EditBookRecord(byte index)
+        {
+            BookRecord record = new BookRecord();
+            if (index == 255)
+            {
+                // the first free record
+                index = (byte)Array.FindIndex(SKData.Smartcard.Book.Records, string.IsNullOrEmpty);
+                if (index == 255)
+                {
+                    MessageBox.Show(Translator.Translate(MessagesStrings.cardfull), Translator.Translate(MessagesStrings.warning),
+                        MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
+                }
+            }
+            else
+            {
+                using (var hourGlass = new HourGlass())
+                {
+                    BookRecord[] book = SKData.Smartcard.ReadCardBookData();
+                    if (book != null && book[index] != null) record = book[index];
+                }
+            }
+            using (var form = new FormRecord(record, SKData.Smartcard.ReadOnly))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK) return;
+                using (var hourGlass = new HourGlass())
+                {
+                    if (SKData.Smartcard.BookRecordUpdate(form.Record, index))
+                    {
+                        SKData.Smartcard.Book.Records[index] = form.Record.Name;
+                    }
+                    else
+                    {
+                        MessageBox.Show(Translator.Translate(MessagesStrings.errorwriting), Translator.Translate(MessagesStrings.error),
+                            MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
+                }
+            }
+            RefreshBook();
+        }
+
+        private void DeleteBookRecords(byte[] indexes)
+        {
+            if (MessageBox.Show(Translator.Translate(MessagesStrings.confirmdeletion), Translator.Translate(MessagesStrings.confirm),
+                    MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            using (var hourGlass = new HourGlass())
+            {
+                foreach (byte index in indexes)
+                {
+                    if (SKData.Smartcard.BookRecordUpdate(null, index)) SKData.Smartcard.Book.Records[index] = null;
+                }
+            }
+            RefreshBook();
+        }
+
+        private void UploadFile(string path, bool certificates)
+        {
+            byte index = certificates ? SafeKeeper.Dir.File.DF_Cert : SafeKeeper.Dir.File.DF_File;
+            int size = SafeKeeper.Dir.File.DirSize / SafeKeeper.Dir.File.DirFiles;
+            using (var hourGlass = new HourGlass())
+            {
+                try
+                {
+                    byte[] buffer = File.ReadAllBytes(path);
+                    if (buffer.Length > size)
+                    {
+                        MessageBox.Show(string.Format(Translator.Translate(MessagesStrings.errorfilesize), size), Translator.Translate(MessagesStrings.error),
+                            MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
+                    }
+                    string name = certificates
+                        ? SafeKeeper.Dir.File.ResizeCertName(new X509Certificate2(buffer, string.Empty).SubjectName.Name)
+                        : SafeKeeper.Dir.File.ResizeName(path);
+                    if (!SKData.Smartcard.FileWrite(index, name, buffer))
+                    {
+                        MessageBox.Show(Translator.Translate(MessagesStrings.errorwriting), Translator.Translate(MessagesStrings.error),
+                            MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
+                }
+                catch (Exception x)
+                {
+                    SKData.Logger.LogError(MethodBase.GetCurrentMethod().Name + LocalizedTextIndex.aeg<string>(1570041534u, 17417414647876600519ul) + x.Message);
+                    MessageBox.Show(Translator.Translate(MessagesStrings.erroraddfile), Translator.Translate(MessagesStrings.error),
+                        MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+            }
+            if (certificates) ShowCertificates();
+            else RefreshFiles();
+        }
+
         private bool ShowEula()
         {
             bool eula_accepted = true;
@@ -1328,6 +1531,7 @@ namespace SafeKeeper
             StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             Text = LocalizedStringLookup.aeq<string>(1550970554u, 7961854429185753061ul);
             FormClosing += new System.Windows.Forms.FormClosingEventHandler(OnFormClosing);
+            Shown += new System.EventHandler(FormMain_Shown);
             splitContainer.Panel1.ResumeLayout(false);
             splitContainer.Panel2.ResumeLayout(false);
             splitContainer.Panel2.PerformLayout();

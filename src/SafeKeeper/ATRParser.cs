@@ -197,6 +197,59 @@ namespace SafeKeeper
         #endregion
 
         #region Methods
+        /// <summary>
+        /// Parse an ATR (ISO 7816-3) given in hexadecimal.
+        /// </summary>
+        public ATRParser(string atr)
+        {
+            ATR = Trim(atr);
+            byte[] bytes = HexCodec.HexToBytes(ATR);
+            TA = new Dictionary<byte, byte>();
+            TB = new Dictionary<byte, byte>();
+            TC = new Dictionary<byte, byte>();
+            TD = new Dictionary<byte, byte>();
+
+            TS = bytes[COUNTER];
+            T0 = bytes[COUNTER + 1];
+            HistoricalBytesLength = (byte)(T0 & 0x0F);
+
+            // interface bytes, announced by T0 and each TDi
+            int index = COUNTER + 2;
+            byte i = 1;
+            byte presence = (byte)(T0 >> 4);
+            bool tckPresent = false;
+            while (true)
+            {
+                if ((presence & 0x01) != 0) TA[i] = bytes[index++];
+                if ((presence & 0x02) != 0) TB[i] = bytes[index++];
+                if ((presence & 0x04) != 0) TC[i] = bytes[index++];
+                if ((presence & 0x08) == 0) break;
+
+                TD[i] = bytes[index++];
+                NumberofProtocols++;
+                // any protocol other than T=0 needs the check byte
+                if ((TD[i] & 0x0F) != 0) tckPresent = true;
+                presence = (byte)(TD[i] >> 4);
+                i++;
+            }
+
+            HistoricalBytes = ATR.Substring(index * 2, HistoricalBytesLength * 2);
+            index += HistoricalBytesLength;
+
+            // check byte: T0 to TCK exclusive-ored give zero
+            if (tckPresent)
+            {
+                byte check = 0;
+                for (int b = COUNTER + 1; b <= index; b++)
+                    check ^= bytes[b];
+                TCKByte = ATR.Substring(index * 2, 2);
+                TCK = check == 0;
+                index++;
+            }
+
+            ExtraBytes = ATR.Substring(index * 2);
+        }
+
         private string Trim(string atr)
         {
             atr = atr.Replace(" ", "");

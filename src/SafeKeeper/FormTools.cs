@@ -30,6 +30,13 @@ namespace SafeKeeper
         private Button btReserved;
         private Button btExit;
 
+        public FormTools()
+        {
+            InitializeComponent();
+            UpdateButtons();
+            CheckButtons();
+        }
+
         /// <summary>
         /// Click for changing the user PIN.
         /// </summary>

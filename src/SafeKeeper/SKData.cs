@@ -1,5 +1,3 @@
-using PCSC;
-
 #pragma warning disable 1591
 namespace SafeKeeper
 {

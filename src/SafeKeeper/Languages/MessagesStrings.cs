@@ -36,6 +36,7 @@ namespace SafeKeeper.Languages
         checknewversions,
         close,
         closeminimize,
+        codebookexport,
         codebookexported2,
         codebookimportconfirm,
         codebookimportedfrom,

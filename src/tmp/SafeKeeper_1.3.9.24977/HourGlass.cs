@@ -10,6 +10,14 @@ namespace SafeKeeper
     public class HourGlass : IDisposable
     {
         /// <summary>
+        /// Show the hourglass until disposed
+        /// </summary>
+        public HourGlass()
+        {
+            Enabled = true;
+        }
+
+        /// <summary>
         /// Whether the cursor displayed is an hourglass
         /// </summary>
         public static bool Enabled

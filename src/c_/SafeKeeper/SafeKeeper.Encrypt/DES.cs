@@ -1,6 +1,7 @@
 namespace SafeKeeper.Encrypt
 {
     using System.IO;
+    using System.Linq;
     using System.Reflection;
     using System.Security.Cryptography;
 
@@ -31,10 +32,15 @@ namespace SafeKeeper.Encrypt
                 TripleDESCryptoServiceProvider tripleProvider = package as TripleDESCryptoServiceProvider;
                 tripleProvider.Mode = CipherMode.ECB;
                 tripleProvider.Padding = PaddingMode.None;
-                MethodInfo method = tripleProvider.GetType().GetMethod("FixupKeyParity", BindingFlags.NonPublic | BindingFlags.Instance);
-                object obj2 = typeof(object).Assembly.GetType("").GetField("").GetValue(null);
-                object[] parameters = new object[] { key, tripleProvider.Mode, rgbIV, tripleProvider.FeedbackSize, obj2 };
-                ICryptoTransform transform = method.Invoke(tripleProvider, parameters) as ICryptoTransform;
+                MethodInfo method = typeof(object).Assembly.GetType("System.Security.Cryptography.DESTransform").GetMethod("SetKey", BindingFlags.NonPublic | BindingFlags.Instance);
+                ICryptoTransform transform = tripleProvider.CreateEncryptor();
+                // set the two keys on the three DES stages, weak keys included
+                foreach (string stage in new string[] { "E1", "D2", "E3" })
+                {
+                    object obj2 = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
+                    object[] parameters = new object[] { key.Skip(stage[1] == '2' ? 8 : 0).Take(8).ToArray() };
+                    method.Invoke(obj2, parameters);
+                }
                 array = transform.TransformFinalBlock(originalString, 0, 8);
             }
             return array;
@@ -61,10 +67,15 @@ namespace SafeKeeper.Encrypt
                 TripleDESCryptoServiceProvider tripleProvider = package as TripleDESCryptoServiceProvider;
                 tripleProvider.Mode = CipherMode.ECB;
                 tripleProvider.Padding = PaddingMode.None;
-                MethodInfo method = tripleProvider.GetType().GetMethod("FixupKeyParity", BindingFlags.NonPublic | BindingFlags.Instance);
-                object obj2 = typeof(object).Assembly.GetType("").GetField("").GetValue(null);
-                object[] parameters = new object[] { key, tripleProvider.Mode, rgbIV, tripleProvider.FeedbackSize, obj2 };
-                ICryptoTransform transform = method.Invoke(tripleProvider, parameters) as ICryptoTransform;
+                MethodInfo method = typeof(object).Assembly.GetType("System.Security.Cryptography.DESTransform").GetMethod("SetKey", BindingFlags.NonPublic | BindingFlags.Instance);
+                ICryptoTransform transform = tripleProvider.CreateDecryptor();
+                // set the two keys on the three DES stages, weak keys included
+                foreach (string stage in new string[] { "D1", "E2", "D3" })
+                {
+                    object obj2 = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
+                    object[] parameters = new object[] { key.Skip(stage[1] == '2' ? 8 : 0).Take(8).ToArray() };
+                    method.Invoke(obj2, parameters);
+                }
                 buffer = transform.TransformFinalBlock(cryptedString, 0, 8);
             }
             return buffer;

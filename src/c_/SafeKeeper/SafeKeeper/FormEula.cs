@@ -17,6 +17,12 @@ namespace SafeKeeper
         private Label m_LblAbstract;
         private Label m_LblEulaTitle;
 
+        public FormEula()
+        {
+            this.InitializeComponent();
+            this.Reload();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (this.components != null))

@@ -16,10 +16,15 @@ namespace SafeKeeper
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
+        public FormSettings()
+        {
+            InitializeComponent();
+        }
+
         private void UpdateTexts()
         {
             this.Text = Translator.Translate(MessagesStrings.applicationsettings);
-            labelidioma.Text = Translator.Translate(MessagesStrings.language) + "label-suffix";
+            labelidioma.Text = Translator.Translate(MessagesStrings.language) + ":";
             chkRun.Text = Translator.Translate(MessagesStrings.runatstartup);
             chkConfirmExit.Text = Translator.Translate(MessagesStrings.confirmappexit);
             chkUpdates.Text = Translator.Translate(MessagesStrings.checknewversions);
@@ -39,7 +44,7 @@ namespace SafeKeeper
 
         private void FormSettings_Load(object sender, EventArgs e)
         {
-            RegistryKey runKey = Registry.CurrentUser.OpenSubKey("run-key-path", true);
+            RegistryKey runKey = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
             chkRun.Checked = runKey.GetValue(Application.ProductName) != null;
             chkUpdates.Checked = AppSettings.Default.CheckUpdates;
             chkTip.Checked = AppSettings.Default.ShowTipOnMinimize;
@@ -54,9 +59,9 @@ namespace SafeKeeper
             chkDefaultBrowser.Checked = AppSettings.Default.DefaultBrowser;
             UpdateFtpExplorerState();
             comboIdioma.Items.Clear();
-            comboIdioma.Items.Add("language-1");
-            comboIdioma.Items.Add("language-2");
-            comboIdioma.Items.Add("language-3");
+            comboIdioma.Items.Add("English");
+            comboIdioma.Items.Add("Español");
+            comboIdioma.Items.Add("Français");
             comboIdioma.SelectedIndex = comboIdioma.FindString(Variable.Culture.Name);
         }
 
@@ -101,10 +106,10 @@ namespace SafeKeeper
 
         private void SetRunAtStartup(bool run)
         {
-            RegistryKey runKey = Registry.CurrentUser.OpenSubKey("run-key-path", true);
+            RegistryKey runKey = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
             if (run)
             {
-                runKey.SetValue(Application.ProductName, Application.ExecutablePath + "run-arguments");
+                runKey.SetValue(Application.ProductName, Application.ExecutablePath + " /tray");
             }
             else
             {
@@ -137,17 +142,17 @@ namespace SafeKeeper
 
             string cultureName;
             string selected = (string)comboIdioma.SelectedItem;
-            if (selected == "language-option-a")
+            if (selected == "Español")
             {
-                cultureName = "culture-a";
+                cultureName = "es";
             }
-            else if (selected == "language-option-b")
+            else if (selected == "Français")
             {
-                cultureName = "culture-b";
+                cultureName = "fr";
             }
             else
             {
-                cultureName = "culture-default";
+                cultureName = "en";
             }
 
             string previousMessage = Translator.Translate(MessagesStrings.languagechange);

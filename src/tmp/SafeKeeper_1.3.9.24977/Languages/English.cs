@@ -92,6 +92,7 @@ namespace SafeKeeper.Languages
             {MessagesStrings.minonurl,"Minimize when opening URL"},
             {MessagesStrings.errorfilelength, "Error in file length, %d found, %d expected"},
             {MessagesStrings.errorformat, "Error in file format, unrecognized character in field"},
+            {MessagesStrings.codebookexport, "Export code book"},
             {MessagesStrings.codebookexported2, "The code book has been exported to %s (2)"},
             {MessagesStrings.codebookimportconfirm, "The codebook will be imported into the card.\r\n\r\nThis will overwrite all existing data. Proceed?"},
             {MessagesStrings.codebookimportedfrom, "Code book imported from"},
