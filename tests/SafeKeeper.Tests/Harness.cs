@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using SafeKeeper;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs a test as the program runs: in an application domain of its own (its own SKData, settings
+/// and forms), on a UI thread, with the stand-in reader whose card is a file of the test's own.
+/// </summary>
+public class App : MarshalByRefObject
+{
+    public static readonly string CardFile = Path.Combine(Path.GetTempPath(), "safekeeper-tests.sk");
+
+    public static void Run(Action body)
+    {
+        AppDomain domain = AppDomain.CreateDomain("test", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            App app = (App)domain.CreateInstanceAndUnwrap(typeof(App).Assembly.FullName, typeof(App).FullName);
+            string error = app.Execute(body);
+            Assert.True(error == null, error);
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
+    public string Execute(Action body)
+    {
+        string error = null;
+        Thread ui = new Thread(() =>
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable("SAFEKEEPER_CARD", CardFile);
+                File.Delete(CardFile);
+                AppSettings.Default.Reset();
+                body();
+            }
+            catch (Exception x)
+            {
+                error = x.ToString();
+            }
+        });
+        ui.SetApartmentState(ApartmentState.STA);
+        ui.Start();
+        ui.Join();
+        return error;
+    }
+
+    /// <summary>
+    /// Pump the UI until the condition holds.
+    /// </summary>
+    public static void WaitFor(Func<bool> condition, string what)
+    {
+        DateTime end = DateTime.Now.AddSeconds(20);
+        while (!condition())
+        {
+            if (DateTime.Now > end) throw new TimeoutException(what + "; dialogs seen: " + string.Join(" | ", Dialogs.Seen));
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+    }
+
+    /// <summary>
+    /// Start the main window as Program.Main does; the EULA is accepted, then the PIN given when a card is in.
+    /// </summary>
+    public static FormMain Start(params Action<Form>[] answers)
+    {
+        Dialogs.Answer(Dialogs.Click("Accept"));
+        Dialogs.Answer(answers);
+        FormMain main = new FormMain();
+        main.AllowVisible = true;
+        main.Show();
+        WaitFor(() => Dialogs.Done && Status(main, "toolStripStatusAction") != "", "main window started");
+        return main;
+    }
+
+    public static T Control<T>(Form form, string name) where T : Control
+    {
+        return (T)form.Controls.Find(name, true).Single();
+    }
+
+    public static string Status(FormMain main, string label)
+    {
+        return Control<StatusStrip>(main, "statusStripMain").Items[label].Text;
+    }
+
+    public static object Call(object target, string method, params object[] arguments)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+    }
+
+    public static string[] Items(FormMain main)
+    {
+        return Control<ListView>(main, "listView_card").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+}
+
+/// <summary>
+/// The stand-in card: present while its file exists.
+/// </summary>
+public static class TestCard
+{
+    private static readonly string Out = App.CardFile + ".out";
+
+    public static void Insert()
+    {
+        if (File.Exists(Out)) File.Move(Out, App.CardFile);
+        else File.WriteAllBytes(App.CardFile, new byte[0]);
+    }
+
+    public static void Remove()
+    {
+        File.Move(App.CardFile, Out);
+    }
+}
+
+/// <summary>
+/// Answers the modal dialogs the program opens, in order, from a timer of the UI thread.
+/// </summary>
+public static class Dialogs
+{
+    private static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+    private static System.Windows.Forms.Timer timer;
+    private static Form last;
+
+    /// <summary>
+    /// Caption and text of every dialog answered.
+    /// </summary>
+    public static readonly List<string> Seen = new List<string>();
+
+    public static bool Done
+    {
+        get { return answers.Count == 0; }
+    }
+
+    public static void Answer(params Action<Form>[] steps)
+    {
+        foreach (Action<Form> step in steps) answers.Enqueue(step);
+        if (timer == null)
+        {
+            timer = new System.Windows.Forms.Timer();
+            timer.Interval = 100;
+            timer.Tick += OnTick;
+        }
+        timer.Start();
+    }
+
+    /// <summary>
+    /// The top dialog gets the next answer, outside the tick: the answer may open another dialog.
+    /// A dialog is answered again only after another one was.
+    /// </summary>
+    private static void OnTick(object sender, EventArgs e)
+    {
+        Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+        if (answers.Count == 0 || dialog == null || dialog == last) return;
+        last = dialog;
+        FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+        Seen.Add(dialog.Text + ": " + (text != null ? text.GetValue(dialog) : dialog.Name));
+        Action<Form> answer = answers.Dequeue();
+        dialog.BeginInvoke(new MethodInvoker(() => answer(dialog)));
+    }
+
+    public static Action<Form> Click(string button)
+    {
+        return dialog => dialog.Controls.Find(button, true).Concat(dialog.Controls.OfType<Button>().Where(b => b.Text == button)).OfType<Button>().First().PerformClick();
+    }
+
+    /// <summary>
+    /// Fill text boxes by name, then accept.
+    /// </summary>
+    public static Action<Form> Fill(params string[] namesAndTexts)
+    {
+        return dialog =>
+        {
+            for (int i = 0; i < namesAndTexts.Length; i += 2)
+                App.Control<TextBox>(dialog, namesAndTexts[i]).Text = namesAndTexts[i + 1];
+            App.Control<Button>(dialog, "btAccept").PerformClick();
+        };
+    }
+
+    public static Action<Form> Pin(string code)
+    {
+        return Fill("tbPin", code);
+    }
+
+    /// <summary>
+    /// Choose a file in a file dialog.
+    /// </summary>
+    public static Action<Form> File(string path)
+    {
+        return dialog =>
+        {
+            dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        };
+    }
+}
