@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -42,7 +44,9 @@ public class App : MarshalByRefObject
             {
                 Environment.SetEnvironmentVariable("SAFEKEEPER_CARD", CardFile);
                 File.Delete(CardFile);
-                AppSettings.Default.Reset();
+                File.Delete(CardFile + ".out");
+                foreach (SettingsProperty setting in AppSettings.Default.Properties)
+                    AppSettings.Default[setting.Name] = TypeDescriptor.GetConverter(setting.PropertyType).ConvertFromInvariantString((string)setting.DefaultValue);
                 body();
             }
             catch (Exception x)
