@@ -12,7 +12,7 @@ public class StartTests
     /// <summary>
     /// Program.Main as started from the README; the main window closes once shown, its status read.
     /// </summary>
-    private static string RunProgram(params string[] arguments)
+    public static string RunProgram(params string[] arguments)
     {
         string status = null;
         Timer close = new Timer();
