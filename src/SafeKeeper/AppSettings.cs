@@ -60,12 +60,11 @@ namespace SafeKeeper
             set { this["DefaultBrowser"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://safekeeper.example")]
         public string EulaUrl
         {
             get { return ((string)(this["EulaUrl"])); }
-            set { this["EulaUrl"] = value; }
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]
@@ -76,12 +75,11 @@ namespace SafeKeeper
             set { this["FtpExplorer"] = value; }
         }
 
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("http://safekeeper.example")]
         public string HelpUrl
         {
             get { return ((string)(this["HelpUrl"])); }
-            set { this["HelpUrl"] = value; }
         }
 
         [global::System.Configuration.UserScopedSettingAttribute()]

@@ -20,6 +20,11 @@ public class App : MarshalByRefObject
 {
     public static readonly string CardFile = Path.Combine(Path.GetTempPath(), "safekeeper-tests.sk");
 
+    /// <summary>
+    /// Where the file dialogs open, empty at each test: Mono's file dialog can hang making thumbnails of images.
+    /// </summary>
+    public static readonly string Folder = Path.Combine(Path.GetTempPath(), "safekeeper-tests");
+
     public static void Run(Action body)
     {
         AppDomain domain = AppDomain.CreateDomain("test", null, AppDomain.CurrentDomain.SetupInformation);
@@ -47,6 +52,8 @@ public class App : MarshalByRefObject
                 File.Delete(CardFile + ".out");
                 foreach (SettingsProperty setting in AppSettings.Default.Properties)
                     AppSettings.Default[setting.Name] = TypeDescriptor.GetConverter(setting.PropertyType).ConvertFromInvariantString((string)setting.DefaultValue);
+                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+                AppSettings.Default.LastPath = Directory.CreateDirectory(Folder).FullName;
                 body();
             }
             catch (Exception x)
@@ -86,6 +93,23 @@ public class App : MarshalByRefObject
         main.Show();
         WaitFor(() => Dialogs.Done && Status(main, "toolStripStatusAction") != "", "main window started");
         return main;
+    }
+
+    /// <summary>
+    /// The program started with a new card in the reader, opened with its PIN.
+    /// </summary>
+    public static FormMain StartWithCard()
+    {
+        TestCard.Insert();
+        FormMain main = App.Start(Dialogs.Pin("1234"));
+        App.WaitFor(() => App.Control<Button>(main, "button_books").Enabled, "card read");
+        return main;
+    }
+
+    public static void AddRecord(FormMain main, string name)
+    {
+        Dialogs.Answer(Dialogs.Fill("tbName", name, "tbUser", "ana", "tbPassword", "pw"));
+        App.Call(main, "EditBookRecord", (byte)255);
     }
 
     public static T Control<T>(Form form, string name) where T : Control

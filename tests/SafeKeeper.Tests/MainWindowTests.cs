@@ -11,23 +11,6 @@ public class MainWindowTests
 {
     private const string Certificate = "MIICEjCCAXugAwIBAgIUA3HipqxQJXDSAkvnriDHU+VWh5YwDQYJKoZIhvcNAQELBQAwGjEYMBYGA1UEAwwPU2FmZUtlZXBlciBUZXN0MCAXDTI2MTIxMDE1MDMyOFoYDzIxMjYxMTE2MTUwMzI4WjAaMRgwFgYDVQQDDA9TYWZlS2VlcGVyIFRlc3QwgZ8wDQYJKoZIhvcNAQEBBQADgY0AMIGJAoGBAM2F0XbOVUjI7HZQ2sCZ6BF9/2SuqLMZXZ2KjNVq0rFZfYdepj5c6c970Kw3HJ8rgpqBTLyqcWSMkIyCmkXAI0j9JsM/RiqvFcRlpjC794WKoVnu2fNzwVs6pDJ6dUGt6TB/9UayNaJX5AYuSyH5fQNOCxMMmP3t2zC+CqgBWN/1AgMBAAGjUzBRMB0GA1UdDgQWBBTStTIi8CIU5tL9jLx07ULcc3BS6DAfBgNVHSMEGDAWgBTStTIi8CIU5tL9jLx07ULcc3BS6DAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA4GBAMsfxia82DHfF3yGo1Jk0+Z50eIV+G7/w5BD2eo/mU4uwHpe+Gct/VwV5lCbs2HEze2ixQzzKju1alGY3UExgUmZPbsMszSH2BTTc+Fu9rBOVR6JJLpTWC4wnR1MDJ4qAflGVK/T05ZfN0r07dqaMSFuZ0Cm7U67RIr1aGLJnDfI";
 
-    /// <summary>
-    /// The program started with a new card in the reader, opened with its PIN.
-    /// </summary>
-    public static FormMain StartWithCard()
-    {
-        TestCard.Insert();
-        FormMain main = App.Start(Dialogs.Pin("1234"));
-        App.WaitFor(() => App.Control<Button>(main, "button_books").Enabled, "card read");
-        return main;
-    }
-
-    public static void AddRecord(FormMain main, string name)
-    {
-        Dialogs.Answer(Dialogs.Fill("tbName", name, "tbUser", "ana", "tbPassword", "pw"));
-        App.Call(main, "EditBookRecord", (byte)255);
-    }
-
     private static bool CardRemoved(FormMain main)
     {
         return App.Items(main).Length == 0 && !App.Control<Button>(main, "button_books").Enabled;
@@ -38,8 +21,8 @@ public class MainWindowTests
     {
         App.Run(() =>
         {
-            FormMain main = StartWithCard();
-            AddRecord(main, "mail");
+            FormMain main = App.StartWithCard();
+            App.AddRecord(main, "mail");
             TestCard.Remove();
             App.WaitFor(() => CardRemoved(main), "card removed");
 
@@ -69,7 +52,7 @@ public class MainWindowTests
     {
         App.Run(() =>
         {
-            FormMain main = StartWithCard();
+            FormMain main = App.StartWithCard();
             Dialogs.Answer(Dialogs.Fill("tbName", " "), Dialogs.Click("OK"), Dialogs.Fill("tbName", "mail", "tbUser", "ana", "tbPassword", "pw"));
             App.Call(main, "EditBookRecord", (byte)255);
             Assert.Equal("Warning: Can't be empty", Dialogs.Seen[Dialogs.Seen.Count - 2]);
@@ -93,9 +76,9 @@ public class MainWindowTests
     {
         App.Run(() =>
         {
-            FormMain main = StartWithCard();
-            AddRecord(main, "mail");
-            AddRecord(main, "bank");
+            FormMain main = App.StartWithCard();
+            App.AddRecord(main, "mail");
+            App.AddRecord(main, "bank");
             foreach (ListViewItem item in App.Control<ListView>(main, "listView_card").Items) item.Selected = true;
 
             Dialogs.Answer(Dialogs.Click("Yes"));
@@ -110,21 +93,21 @@ public class MainWindowTests
     {
         App.Run(() =>
         {
-            FormMain main = StartWithCard();
+            FormMain main = App.StartWithCard();
             App.Call(main, "button_files_Click", null, EventArgs.Empty);
-            string big = Path.Combine(Path.GetTempPath(), "big.bin");
+            string big = Path.Combine(App.Folder, "big.bin");
             File.WriteAllBytes(big, new byte[Dir.File.DirSize / Dir.File.DirFiles + 1]);
             Dialogs.Answer(Dialogs.Click("OK"));
             App.Call(main, "UploadFile", big, false);
             Assert.StartsWith("SafeKeeper error: error in file size", Dialogs.Seen.Last());
             Assert.Empty(App.Items(main));
 
-            string note = Path.Combine(Path.GetTempPath(), "note.txt");
+            string note = Path.Combine(App.Folder, "note.txt");
             File.WriteAllText(note, "the door code is 0000");
             App.Call(main, "UploadFile", note, false);
             Assert.Equal(new[] { "note.txt" }, App.Items(main));
 
-            string saved = Path.Combine(Path.GetTempPath(), "saved.txt");
+            string saved = Path.Combine(App.Folder, "saved.txt");
             File.Delete(saved);
             Dialogs.Answer(Dialogs.File(saved));
             App.Call(main, "DownloadFile", (byte)0);
@@ -137,9 +120,9 @@ public class MainWindowTests
     {
         App.Run(() =>
         {
-            FormMain main = StartWithCard();
+            FormMain main = App.StartWithCard();
             App.Call(main, "button_certificates_Click", null, EventArgs.Empty);
-            string path = Path.Combine(Path.GetTempPath(), "test.cer");
+            string path = Path.Combine(App.Folder, "test.cer");
             File.WriteAllBytes(path, Convert.FromBase64String(Certificate));
             App.Call(main, "UploadFile", path, true);
             Assert.Equal(new[] { "CN=SafeKeeper Test" }, App.Items(main));

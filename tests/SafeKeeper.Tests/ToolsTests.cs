@@ -27,7 +27,7 @@ public class ToolsTests
     {
         App.Run(() =>
         {
-            FormMain main = MainWindowTests.StartWithCard();
+            FormMain main = App.StartWithCard();
             Tools(main, Dialogs.Click("btChangePin"), Dialogs.Pin("1234"), Dialogs.Pin("5678"), Dialogs.Pin("8765"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.Equal("SafeKeeper error: No match.", Message(2));
             Tools(main, Dialogs.Click("btChangePin"), Dialogs.Pin("1234"), Dialogs.Pin("5678"), Dialogs.Pin("5678"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
@@ -65,7 +65,7 @@ public class ToolsTests
     {
         App.Run(() =>
         {
-            FormMain main = MainWindowTests.StartWithCard();
+            FormMain main = App.StartWithCard();
             Tools(main, Dialogs.Click("btChangePuk"), Dialogs.Pin("123456789"), Dialogs.Pin("987654321"), Dialogs.Pin("987654321"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.Equal("Done: Card PUK changed", Message(2));
             Assert.False(SKData.Smartcard.CardAuthenticate(Encoding.ASCII.GetBytes("123456789"), true));
@@ -78,8 +78,8 @@ public class ToolsTests
     {
         App.Run(() =>
         {
-            FormMain main = MainWindowTests.StartWithCard();
-            MainWindowTests.AddRecord(main, "mail");
+            FormMain main = App.StartWithCard();
+            App.AddRecord(main, "mail");
             Tools(main, Dialogs.Click("btFormat"), Dialogs.Click("Yes"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.Equal("Done: Card initialized.", Message(2));
             Assert.Empty(App.Items(main));
@@ -92,10 +92,10 @@ public class ToolsTests
     {
         App.Run(() =>
         {
-            FormMain main = MainWindowTests.StartWithCard();
-            MainWindowTests.AddRecord(main, "mail");
-            MainWindowTests.AddRecord(main, "bank");
-            string file = Path.Combine(Path.GetTempPath(), "book.codebook");
+            FormMain main = App.StartWithCard();
+            App.AddRecord(main, "mail");
+            App.AddRecord(main, "bank");
+            string file = Path.Combine(App.Folder, "book.codebook");
             File.Delete(file);
             Tools(main, Dialogs.Click("btExport"), Dialogs.Click("OK"), Dialogs.File(file), Dialogs.Pin("secret"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.True(File.Exists(file));
@@ -122,7 +122,7 @@ public class ToolsTests
     {
         App.Run(() =>
         {
-            FormMain main = MainWindowTests.StartWithCard();
+            FormMain main = App.StartWithCard();
             Tools(main, Dialogs.Click("btReadOnly"), Dialogs.Pin("123456789"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.True(SKData.Smartcard.ReadOnly);
             Assert.False(App.Control<Button>(main, "button_addfile").Enabled);
