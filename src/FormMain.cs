@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using SafeKeeper.Languages;
+using SafeKeeper.Cards.SK1032;
 using SafeKeeper.Tools;
 using Translator = SafeKeeper.Languages.Translator;
 using SafeKeeper.Properties;
@@ -276,15 +277,14 @@ namespace SafeKeeper
         private void UploadFile(string path, bool certificates)
         {
             byte index = certificates ? SafeKeeper.Dir.File.DF_Cert : SafeKeeper.Dir.File.DF_File;
-            int size = SafeKeeper.Dir.File.DirSize / SafeKeeper.Dir.File.DirFiles;
             using (var hourGlass = new HourGlass())
             {
                 try
                 {
                     byte[] buffer = File.ReadAllBytes(path);
-                    if (buffer.Length > size)
+                    if (buffer.Length > SK1032.FILE_SIZE)
                     {
-                        MessageBox.Show(string.Format(Translator.Translate(MessagesStrings.errorfilesize), size), Translator.Translate(MessagesStrings.error),
+                        MessageBox.Show(string.Format(Translator.Translate(MessagesStrings.errorfilesize), SK1032.FILE_SIZE), Translator.Translate(MessagesStrings.error),
                             MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
                     }
