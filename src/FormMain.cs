@@ -300,7 +300,7 @@ namespace SafeKeeper
                 catch (Exception x)
                 {
                     SKData.Logger.LogError(MethodBase.GetCurrentMethod().Name + LocalizedTextIndex.aeg<string>(1570041534u, 17417414647876600519ul) + x.Message);
-                    MessageBox.Show(Translator.Translate(MessagesStrings.erroraddfile), Translator.Translate(MessagesStrings.error),
+                    MessageBox.Show(string.Format(Translator.Translate(MessagesStrings.erroraddfile), x.Message), Translator.Translate(MessagesStrings.error),
                         MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }

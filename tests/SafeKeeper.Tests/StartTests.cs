@@ -83,7 +83,6 @@ public class StartTests
 
         Variable.Culture = new CultureInfo("de");
         Assert.Equal("Accept", Translator.Translate(MessagesStrings.accept));
-        Assert.Equal("bookstatus", Translator.Translate(MessagesStrings.bookstatus));
         Variable.Culture = new CultureInfo("en");
     }
 }

@@ -142,18 +142,18 @@ namespace SafeKeeper.Languages
             {MessagesStrings.passwordforfile, "Password for exported code book"},
             {MessagesStrings.showtipminize, "If you don't show this message again, check Tasks menu to restore maximized or minimized form "},
             {MessagesStrings.stopautocomplete, "Stop auto-complete"},
-            {MessagesStrings.bookerror, ""},
-            {MessagesStrings.bookfull, ""},
-            {MessagesStrings.booknorecordsfound, ""},
-            {MessagesStrings.bookopen, ""},
-            {MessagesStrings.bookstatus, ""},
-            {MessagesStrings.certificatenopk, ""},
-            {MessagesStrings.confirmdeletion, ""},
-            {MessagesStrings.confirmexit, ""},
-            {MessagesStrings.file, ""},
-            {MessagesStrings.name, ""},
-            {MessagesStrings.new_, ""},
-            {MessagesStrings.repeat, ""}
+            {MessagesStrings.bookerror, "Code book error."},
+            {MessagesStrings.bookfull, "Your code book is full."},
+            {MessagesStrings.booknorecordsfound, "No records found."},
+            {MessagesStrings.bookopen, "Code book open."},
+            {MessagesStrings.bookstatus, "Your code book holds {0} of {1} entries, {2} free."},
+            {MessagesStrings.certificatenopk, "No private key associated with the certificate."},
+            {MessagesStrings.confirmdeletion, "Confirm deletion\r\nof the selected item\r\nand erase its record?"},
+            {MessagesStrings.confirmexit, "Do you really want to close SafeKeeper?"},
+            {MessagesStrings.file, "File"},
+            {MessagesStrings.name, "Name"},
+            {MessagesStrings.new_, "New"},
+            {MessagesStrings.repeat, "Repeat"}
         };
     }
 }
