@@ -39,46 +39,6 @@ public class CardTests
     }
 
     [Fact]
-    public void CardFileAppearingAndLeavingRaisesTheEvents()
-    {
-        App.Run(() =>
-        {
-            Watch();
-            Insert();
-            Assert.Equal(4, SKData.FS_Version);
-            Assert.Equal(CardStatus.New, SKData.Smartcard.Status);
-            TestCard.Remove();
-            App.WaitFor(() => removed == 1, "card removed");
-            Assert.Equal(CardStatus.Error, SKData.Smartcard.Status);
-        });
-    }
-
-    [Fact]
-    public void WrongPinsTellTheTriesLeftThenBlockAndThePukUnblocks()
-    {
-        App.Run(() =>
-        {
-            Watch();
-            Insert();
-            Assert.False(SKData.Smartcard.ReadCard());
-            Assert.False(SKData.Smartcard.CardAuthenticate(Code("1111"), false));
-            Assert.Equal(2, SKData.Smartcard.Retries);
-            Assert.Contains("Retries 2", SKData.Smartcard.AuthenticationError());
-            Assert.False(SKData.Smartcard.CardAuthenticate(Code("1111"), false));
-            Assert.False(SKData.Smartcard.CardAuthenticate(Code("1111"), false));
-            Assert.True(SKData.PinLocked);
-            Assert.False(SKData.Smartcard.CardAuthenticate(Code("1234"), false));
-
-            Dialogs.Answer(Dialogs.Pin("123456789"), Dialogs.Pin("4321"));
-            Assert.True(SKData.Smartcard.UnblockPin());
-            Assert.False(SKData.PinLocked);
-            Reinsert();
-            Assert.True(SKData.Smartcard.CardAuthenticate(Code("4321"), false));
-            Assert.True(SKData.Smartcard.ReadCard());
-        });
-    }
-
-    [Fact]
     public void BookFileAndCertificateAreReadBackAfterReinsertion()
     {
         App.Run(() =>
@@ -102,45 +62,6 @@ public class CardTests
             Assert.Equal(Enumerable.Repeat((byte)7, 300), SKData.Smartcard.FileRead(Dir.File.DF_File));
             Assert.Equal(new byte[] { 1, 2, 3 }, SKData.Smartcard.FileRead(Dir.File.DF_Cert));
             Assert.Equal(303, SKData.CardUsed);
-        });
-    }
-
-    [Fact]
-    public void FormatEmptiesBookAndFiles()
-    {
-        App.Run(() =>
-        {
-            Watch();
-            Insert();
-            SKData.Smartcard.CardAuthenticate(Code("1234"), false);
-            SKData.Smartcard.BookRecordUpdate(new BookRecord { Name = "bank" }, 0);
-            SKData.Smartcard.FileWrite(Dir.File.DF_File, "notes.txt", new byte[] { 1 });
-
-            Assert.True(SKData.Smartcard.Format());
-            Reinsert();
-            SKData.Smartcard.CardAuthenticate(Code("1234"), false);
-            Assert.True(SKData.Smartcard.ReadCard());
-            Assert.All(SKData.Smartcard.Book.Records, Assert.Null);
-            Assert.All(SKData.Smartcard.Directory, Assert.Null);
-            Assert.Empty(SKData.Smartcard.FileRead(Dir.File.DF_File));
-        });
-    }
-
-    [Fact]
-    public void WriteLockMakesTheCardReadOnlyAndBack()
-    {
-        App.Run(() =>
-        {
-            Watch();
-            Insert();
-            Assert.True(SKData.Smartcard.CardAuthenticate(Code("123456789"), true));
-            Assert.True(SKData.Smartcard.WriteLock(true));
-            Reinsert();
-            SKData.Smartcard.CardAuthenticate(Code("1234"), false);
-            SKData.Smartcard.ReadCard();
-            Assert.True(SKData.Smartcard.ReadOnly);
-            Assert.True(SKData.Smartcard.WriteLock(false));
-            Assert.False(SKData.Smartcard.ReadOnly);
         });
     }
 
@@ -182,7 +103,9 @@ public class CardTests
         Assert.Equal(new byte[8], DES.Decrypt(weakCrypted, weak));
 
         byte[] twoKeys = { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF, 0xFE, 0xDC, 0xBA, 0x98, 0x76, 0x54, 0x32, 0x10 };
-        Assert.Equal(new byte[] { 0xD8, 0x0A, 0x0D, 0x8B, 0x2B, 0xAE, 0x5E, 0x4E }, DES.Encrypt(Encoding.ASCII.GetBytes("Now is t"), twoKeys));
+        byte[] twoKeysCrypted = { 0xD8, 0x0A, 0x0D, 0x8B, 0x2B, 0xAE, 0x5E, 0x4E };
+        Assert.Equal(twoKeysCrypted, DES.Encrypt(Encoding.ASCII.GetBytes("Now is t"), twoKeys));
+        Assert.Equal("Now is t", Encoding.ASCII.GetString(DES.Decrypt(twoKeysCrypted, twoKeys)));
     }
 
     [Fact]

@@ -106,10 +106,55 @@ public class App : MarshalByRefObject
         return main;
     }
 
+    /// <summary>
+    /// The card taken out and put back, opened with its PIN.
+    /// </summary>
+    public static void Reinsert(FormMain main, string pin)
+    {
+        TestCard.Remove();
+        WaitFor(() => !Control<Button>(main, "button_books").Enabled, "card removed");
+        Dialogs.Answer(Dialogs.Pin(pin));
+        TestCard.Insert();
+        WaitFor(() => Control<Button>(main, "button_books").Enabled, "card read again");
+    }
+
     public static void AddRecord(FormMain main, string name)
     {
         Dialogs.Answer(Dialogs.Fill("tbName", name, "tbUser", "ana", "tbPassword", "pw"));
-        App.Call(main, "EditBookRecord", (byte)255);
+        Click(main, "button_addfile");
+    }
+
+    public static void Click(Form form, string button)
+    {
+        Control<Button>(form, button).PerformClick();
+    }
+
+    /// <summary>
+    /// Select items of the card's list with the mouse; its release is what enables the delete button.
+    /// </summary>
+    public static void Select(FormMain main, params int[] indexes)
+    {
+        ListView list = Control<ListView>(main, "listView_card");
+        foreach (int index in indexes) list.Items[index].Selected = true;
+        Raise(main, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+    }
+
+    /// <summary>
+    /// Activate the first item of the card's list, as a double click does.
+    /// </summary>
+    public static void Activate(FormMain main)
+    {
+        Select(main, 0);
+        Raise(main, "OnItemActivate", EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// Raise an event of the card's list as the mouse raises it.
+    /// </summary>
+    public static void Raise(FormMain main, string method, EventArgs e)
+    {
+        ListView list = Control<ListView>(main, "listView_card");
+        list.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(list, new object[] { e });
     }
 
     public static T Control<T>(Form form, string name) where T : Control
@@ -130,6 +175,11 @@ public class App : MarshalByRefObject
     public static string[] Items(FormMain main)
     {
         return Control<ListView>(main, "listView_card").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+    }
+
+    public static string View(FormMain main)
+    {
+        return Control<Label>(main, "label_view").Text;
     }
 }
 

@@ -22,7 +22,9 @@ public class MainWindowTests
         App.Run(() =>
         {
             FormMain main = App.StartWithCard();
+            Assert.Equal(4, SKData.FS_Version);
             App.AddRecord(main, "mail");
+            Assert.Equal("Your code book holds 1 of 50 entries, 49 free.", App.Status(main, "toolStripStatusAction"));
             TestCard.Remove();
             App.WaitFor(() => CardRemoved(main), "card removed");
 
@@ -31,19 +33,7 @@ public class MainWindowTests
             App.WaitFor(() => App.Items(main).SequenceEqual(new[] { "mail" }), "book read");
             Assert.Contains(Dialogs.Seen, seen => seen.EndsWith("Authentication failed" + Environment.NewLine + "Retries 2"));
             Assert.True(App.Control<Button>(main, "button_addfile").Enabled);
-        });
-    }
-
-    [Fact]
-    public void BlockedPinLeavesOnlyTheToolsButton()
-    {
-        App.Run(() =>
-        {
-            TestCard.Insert();
-            FormMain main = App.Start(Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"));
-            Assert.Equal("Warning: PIN has been blocked.", Dialogs.Seen.Last());
-            Assert.True(App.Control<Button>(main, "button_tools").Enabled);
-            Assert.False(App.Control<Button>(main, "button_books").Enabled);
+            Assert.True(App.Control<Button>(main, "button_certificates").Enabled);
         });
     }
 
@@ -54,7 +44,7 @@ public class MainWindowTests
         {
             FormMain main = App.StartWithCard();
             Dialogs.Answer(Dialogs.Fill("tbName", " "), Dialogs.Click("OK"), Dialogs.Fill("tbName", "mail", "tbUser", "ana", "tbPassword", "pw"));
-            App.Call(main, "EditBookRecord", (byte)255);
+            App.Click(main, "button_addfile");
             Assert.Equal("Warning: Can't be empty", Dialogs.Seen[Dialogs.Seen.Count - 2]);
             Assert.Equal(new[] { "mail" }, App.Items(main));
 
@@ -65,7 +55,7 @@ public class MainWindowTests
                 shown = App.Control<TextBox>(dialog, "tbUser").Text + " " + password.Text + " " + password.UseSystemPasswordChar;
                 Dialogs.Fill("tbPassword", "new")(dialog);
             });
-            App.Call(main, "EditBookRecord", (byte)0);
+            App.Activate(main);
             Assert.Equal("ana pw True", shown);
             Assert.Equal("new", SKData.Smartcard.ReadCardBookData()[0].Password);
         });
@@ -79,39 +69,55 @@ public class MainWindowTests
             FormMain main = App.StartWithCard();
             App.AddRecord(main, "mail");
             App.AddRecord(main, "bank");
-            foreach (ListViewItem item in App.Control<ListView>(main, "listView_card").Items) item.Selected = true;
+            App.Select(main, 0, 1);
 
+            Dialogs.Answer(Dialogs.Click("No"));
+            App.Click(main, "button_delete");
+            Assert.Equal(2, App.Items(main).Length);
+            App.Select(main, 0, 1);
             Dialogs.Answer(Dialogs.Click("Yes"));
-            App.Call(main, "button_delete_Click", null, EventArgs.Empty);
+            App.Click(main, "button_delete");
             Assert.Empty(App.Items(main));
             Assert.All(SKData.Smartcard.ReadCardBookData(), Assert.Null);
         });
     }
 
     [Fact]
-    public void FileFittingItsSlotIsUploadedAndExtracted()
+    public void FileFittingItsSlotIsUploadedExtractedAndDeleted()
     {
         App.Run(() =>
         {
             FormMain main = App.StartWithCard();
-            App.Call(main, "button_files_Click", null, EventArgs.Empty);
+            App.Click(main, "button_files");
+            Assert.Equal("File", App.View(main));
             string big = Path.Combine(App.Folder, "big.bin");
             File.WriteAllBytes(big, new byte[Dir.File.DirSize / Dir.File.DirFiles + 1]);
-            Dialogs.Answer(Dialogs.Click("OK"));
-            App.Call(main, "UploadFile", big, false);
+            Dialogs.Answer(Dialogs.File(big), Dialogs.Click("OK"));
+            App.Click(main, "button_addfile");
             Assert.StartsWith("SafeKeeper error: error in file size", Dialogs.Seen.Last());
             Assert.Empty(App.Items(main));
 
             string note = Path.Combine(App.Folder, "note.txt");
             File.WriteAllText(note, "the door code is 0000");
-            App.Call(main, "UploadFile", note, false);
+            Dialogs.Answer(Dialogs.File(note));
+            App.Click(main, "button_addfile");
             Assert.Equal(new[] { "note.txt" }, App.Items(main));
+            Assert.False(App.Control<Button>(main, "button_addfile").Enabled);
 
             string saved = Path.Combine(App.Folder, "saved.txt");
-            File.Delete(saved);
-            Dialogs.Answer(Dialogs.File(saved));
-            App.Call(main, "DownloadFile", (byte)0);
+            Dialogs.Answer(Dialogs.Click("Yes"), Dialogs.File(saved));
+            App.Activate(main);
             Assert.Equal("the door code is 0000", File.ReadAllText(saved));
+
+            Dialogs.Answer(Dialogs.Click("Yes"));
+            App.Click(main, "button_delete");
+            Assert.Empty(App.Items(main));
+            App.Reinsert(main, "1234");
+            Assert.Equal("File", App.View(main));
+            Assert.Empty(App.Items(main));
+            Assert.Empty(SKData.Smartcard.FileRead(Dir.File.DF_File));
+            App.Click(main, "button_books");
+            Assert.Equal("Passwords", App.View(main));
         });
     }
 
@@ -121,16 +127,18 @@ public class MainWindowTests
         App.Run(() =>
         {
             FormMain main = App.StartWithCard();
-            App.Call(main, "button_certificates_Click", null, EventArgs.Empty);
+            App.Click(main, "button_certificates");
+            Assert.Equal("Certificates", App.View(main));
             string path = Path.Combine(App.Folder, "test.cer");
             File.WriteAllBytes(path, Convert.FromBase64String(Certificate));
-            App.Call(main, "UploadFile", path, true);
+            Dialogs.Answer(Dialogs.File(path));
+            App.Click(main, "button_addfile");
             Assert.Equal(new[] { "CN=SafeKeeper Test" }, App.Items(main));
 
             string thumbprint = new X509Certificate2(path).Thumbprint;
             X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             Dialogs.Answer(Dialogs.Click("OK"));
-            App.Call(main, "InstallCertificate", (byte)1);
+            App.Activate(main);
             store.Open(OpenFlags.ReadOnly);
             Assert.Single(store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false));
             store.Close();
@@ -156,8 +164,9 @@ public class MainWindowTests
 
             AppSettings.Default.ConfirmExit = true;
             Dialogs.Answer(Dialogs.Click("No"));
-            App.Call(main, "exitToolStripMenuItem_Click", null, EventArgs.Empty);
-            Assert.False(main.IsDisposed);
+            App.Click(main, "button_exit");
+            Assert.Equal("Confirm exit.: Do you really want to close SafeKeeper?", Dialogs.Seen.Last());
+            Assert.True(main.Visible);
             Dialogs.Answer(Dialogs.Click("Yes"));
             App.Call(main, "exitToolStripMenuItem_Click", null, EventArgs.Empty);
             App.WaitFor(() => main.IsDisposed, "program ended");

@@ -32,7 +32,7 @@ public class SettingsTests
                 Check(settings, "chkConfirmExit", true);
                 App.Control<Button>(settings, "btnCancel").PerformClick();
             });
-            App.Call(main, "button_settings_Click", null, EventArgs.Empty);
+            App.Click(main, "button_settings");
             Assert.True(ftpEnabled);
 
             AppSettings.Default.Reload();
@@ -51,7 +51,10 @@ public class SettingsTests
                 Check(settings, "chkLogfile", false);
                 App.Control<Button>(settings, "btnAccept").PerformClick();
             });
-            App.Call(main, "button_settings_Click", null, EventArgs.Empty);
+            App.Click(main, "button_settings");
+            long logged = new FileInfo("LogFile.log").Length;
+            SKData.Logger.LogDebug("not logged");
+            Assert.Equal(logged, new FileInfo("LogFile.log").Length);
             Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").GetValue("SafeKeeper"));
         });
     }
@@ -68,7 +71,7 @@ public class SettingsTests
                 accept = App.Control<Button>(settings, "btnAccept").Text;
                 Dialogs.Click("btnAccept")(settings);
             });
-            App.Call(main, "button_settings_Click", null, EventArgs.Empty);
+            App.Click(main, "button_settings");
             Assert.Equal("Aceptar", accept);
             Assert.Equal("es", Variable.Culture.Name);
 

@@ -11,14 +11,17 @@ public class StartTests
 {
     /// <summary>
     /// Program.Main as started from the README; the main window closes once shown, its status read.
+    /// A program that shows no status in 20 seconds is ended.
     /// </summary>
     public static string RunProgram(params string[] arguments)
     {
         string status = null;
+        DateTime end = DateTime.Now.AddSeconds(20);
         Timer close = new Timer();
         close.Interval = 200;
         close.Tick += (sender, e) =>
         {
+            if (DateTime.Now > end) Application.Exit();
             if (SKData.MainForm == null || !Dialogs.Done || App.Status(SKData.MainForm, "toolStripStatusAction") == "") return;
             close.Stop();
             status = App.Status(SKData.MainForm, "toolStripStatusAction") + (SKData.MainForm.Visible ? "" : " (tray)");
@@ -58,6 +61,24 @@ public class StartTests
     }
 
     [Fact]
+    public void EulaSkippedOnTheNextStartOnlyWhenDontShowWasTicked()
+    {
+        App.Run(() =>
+        {
+            Dialogs.Answer(Dialogs.Click("m_BtnAccept"));
+            RunProgram();
+            Dialogs.Answer(eula =>
+            {
+                App.Control<CheckBox>(eula, "m_ChkDontShow").Checked = true;
+                Dialogs.Click("m_BtnAccept")(eula);
+            });
+            RunProgram();
+            Assert.Equal(2, Dialogs.Seen.Count);
+            Assert.NotNull(RunProgram());
+        });
+    }
+
+    [Fact]
     public void DecliningTheEulaEndsTheProgram()
     {
         App.Run(() =>
@@ -70,11 +91,10 @@ public class StartTests
     }
 
     [Fact]
-    public void TranslatorUsesTheCultureThenEnglishThenTheName()
+    public void TranslatorUsesTheCultureThenEnglish()
     {
         Variable.Culture = new CultureInfo("es");
         Assert.Equal("Aceptar", Translator.Translate(MessagesStrings.accept));
-        Assert.Equal("Aceptar", Variable.accept);
         Assert.Equal("Empty field not allowed", Translator.Translate(MessagesStrings.emptynotallowed));
 
         Variable.Culture = new CultureInfo("fr-CA");

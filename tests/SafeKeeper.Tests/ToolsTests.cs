@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using SafeKeeper;
+using Dir = SafeKeeper.Dir;
 using Xunit;
 
 public class ToolsTests
@@ -14,7 +15,7 @@ public class ToolsTests
     private static void Tools(FormMain main, params Action<Form>[] answers)
     {
         Dialogs.Answer(answers);
-        App.Call(main, "button_tools_Click", null, EventArgs.Empty);
+        App.Click(main, "button_tools");
     }
 
     private static string Message(int fromEnd)
@@ -32,22 +33,19 @@ public class ToolsTests
             Assert.Equal("SafeKeeper error: No match.", Message(2));
             Tools(main, Dialogs.Click("btChangePin"), Dialogs.Pin("1234"), Dialogs.Pin("5678"), Dialogs.Pin("5678"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.Equal("Done: Card PIN changed", Message(2));
-
-            TestCard.Remove();
-            App.WaitFor(() => !App.Control<Button>(main, "button_books").Enabled, "card removed");
-            Dialogs.Answer(Dialogs.Pin("5678"));
-            TestCard.Insert();
-            App.WaitFor(() => App.Control<Button>(main, "button_books").Enabled, "card opened with the new PIN");
+            App.Reinsert(main, "5678");
         });
     }
 
     [Fact]
-    public void BlockedPinUnblockedWithThePuk()
+    public void BlockedPinLeavesOnlyTheToolsToUnblockItWithThePuk()
     {
         App.Run(() =>
         {
             TestCard.Insert();
             FormMain main = App.Start(Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"));
+            Assert.Equal("Warning: PIN has been blocked.", Dialogs.Seen.Last());
+            Assert.False(App.Control<Button>(main, "button_books").Enabled);
             bool changeEnabled = true;
             Tools(main, tools =>
             {
@@ -74,16 +72,20 @@ public class ToolsTests
     }
 
     [Fact]
-    public void FormatEmptiesTheBook()
+    public void FormatEmptiesTheBookAndTheFile()
     {
         App.Run(() =>
         {
             FormMain main = App.StartWithCard();
             App.AddRecord(main, "mail");
+            SKData.Smartcard.FileWrite(Dir.File.DF_File, "notes.txt", new byte[] { 1 });
             Tools(main, Dialogs.Click("btFormat"), Dialogs.Click("Yes"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.Equal("Done: Card initialized.", Message(2));
             Assert.Empty(App.Items(main));
+            App.Reinsert(main, "1234");
             Assert.All(SKData.Smartcard.ReadCardBookData(), Assert.Null);
+            Assert.All(SKData.Smartcard.Directory, Assert.Null);
+            Assert.Empty(SKData.Smartcard.FileRead(Dir.File.DF_File));
         });
     }
 
@@ -99,19 +101,16 @@ public class ToolsTests
             File.Delete(file);
             Tools(main, Dialogs.Click("btExport"), Dialogs.Click("OK"), Dialogs.File(file), Dialogs.Pin("secret"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
             Assert.True(File.Exists(file));
-
-            Dialogs.Answer(Dialogs.Click("Yes"));
-            App.Call(main, "DeleteBookRecords", new byte[] { 0, 1 });
-            Assert.Empty(App.Items(main));
+            App.AddRecord(main, "shop");
 
             DragEventArgs drop = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All);
             Dialogs.Answer(Dialogs.Click("Yes"), Dialogs.Pin("wrong"), Dialogs.Click("OK"));
-            App.Call(main, "listView_card_DragDrop", null, drop);
+            App.Raise(main, "OnDragDrop", drop);
             Assert.Equal("SafeKeeper error: Unable to import code-book", Message(1));
-            Assert.Empty(App.Items(main));
+            Assert.Equal(new[] { "bank", "mail", "shop" }, App.Items(main));
 
             Dialogs.Answer(Dialogs.Click("Yes"), Dialogs.Pin("secret"), Dialogs.Click("OK"));
-            App.Call(main, "listView_card_DragDrop", null, drop);
+            App.Raise(main, "OnDragDrop", drop);
             Assert.Equal(new[] { "bank", "mail" }, App.Items(main));
             Assert.Equal("ana", SKData.Smartcard.ReadCardBookData()[1].User);
         });
@@ -124,6 +123,7 @@ public class ToolsTests
         {
             FormMain main = App.StartWithCard();
             Tools(main, Dialogs.Click("btReadOnly"), Dialogs.Pin("123456789"), Dialogs.Click("OK"), Dialogs.Click("btExit"));
+            App.Reinsert(main, "1234");
             Assert.True(SKData.Smartcard.ReadOnly);
             Assert.False(App.Control<Button>(main, "button_addfile").Enabled);
 
