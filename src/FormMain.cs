@@ -587,7 +587,7 @@ namespace SafeKeeper
             data.SetData(DataFormats.StringFormat, fileList);
             data_in_transit = true;
             this.DoDragDrop(data, DragDropEffects.Move);
-            File.Delete(fileList[0]);
+            if (fileList[0] != null) File.Delete(fileList[0]);
             data_in_transit = false;
         }
 
@@ -743,9 +743,11 @@ namespace SafeKeeper
                     {
                         try
                         {
-                            fileStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write);
-                            fileStream.Write(buffer, 0, buffer.Length);
-                            fileStream.Close();
+                            using (fileStream = new FileStream(dialog.FileName, FileMode.Create, FileAccess.Write))
+                            {
+                                fileStream.Write(buffer, 0, buffer.Length);
+                                fileStream.Close();
+                            }
                         }
                         catch (Exception x)
                         {
@@ -886,8 +888,7 @@ namespace SafeKeeper
                     if (Environment.OSVersion.Version.Major >= 6)
                     {
                         actual_certificate_edu = new X509Certificate2(payLoad_file, string.Empty,
-                            X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable |
-                            X509KeyStorageFlags.PersistKeySet);
+                            X509KeyStorageFlags.UserKeySet | X509KeyStorageFlags.PersistKeySet);
                     }
                     else
                     {
@@ -1074,7 +1075,7 @@ namespace SafeKeeper
                         (forms[index].Name == LocalizedTextSource.aej<string>(723774997u, 1145854639721636303ul) &
                          forms[index].Name != ChannelTextReader.aeu<string>(1624899771u, 11165642315164923063ul)))
                     {
-                        forms[index].Close();
+                        forms[index].Invoke(new MethodInvoker(forms[index].Close));
                     }
                 }
             }

@@ -87,8 +87,7 @@ namespace SafeKeeper
                 return;
             }
 
-            if (CardInserted != null)
-                CardInserted();
+            CardInserted?.Invoke();
         }
 
         private void OnCardRemoved()
@@ -96,8 +95,7 @@ namespace SafeKeeper
             Status = CardStatus.Error;
             CardBase.Disconnect(DISCONNECT.Leave);
 
-            if (CardRemoved != null)
-                CardRemoved();
+            CardRemoved?.Invoke();
         }
 
         public void Close()

@@ -8,8 +8,9 @@ namespace SafeKeeper
     public abstract class CardBase : ICard
     {
         private const uint WAIT_TIME = 250;
+        private const int SCARD_E_TIMEOUT = unchecked((int)0x8010000A);
 
-        private bool runCardDetection;
+        private Thread cardDetection;
 
         public event CardInsertedEventHandler OnCardInserted;
         public event CardRemovedEventHandler OnCardRemoved;
@@ -32,15 +33,15 @@ namespace SafeKeeper
         /// </summary>
         public void StartCardEvents(string reader)
         {
-            runCardDetection = true;
             Thread thread = new Thread(() => RunCardDetection(reader));
             thread.IsBackground = true;
+            cardDetection = thread;
             thread.Start();
         }
 
         public void StopCardEvents()
         {
-            runCardDetection = false;
+            cardDetection = null;
         }
 
         private void RunCardDetection(string reader)
@@ -50,27 +51,35 @@ namespace SafeKeeper
             states[0].m_dwCurrentState = (uint)CardReaderState.UNAWARE;
             states[0].m_rgbAtr = new byte[32];
 
-            while (runCardDetection)
+            // until stopped, or started again on another thread
+            while (cardDetection == Thread.CurrentThread)
             {
+                int result = GetStatusChange(WAIT_TIME, states);
+
                 // no change before the timeout
-                if (GetStatusChange(WAIT_TIME, states) != 0)
+                if (result == SCARD_E_TIMEOUT)
                     continue;
+
+                // the reader or its service failed at once: wait as long as a timeout
+                if (result != 0)
+                {
+                    Thread.Sleep((int)WAIT_TIME);
+                    continue;
+                }
 
                 uint previous = states[0].m_dwCurrentState;
                 uint state = states[0].m_dwEventState & ~(uint)CardReaderState.CHANGED;
                 states[0].m_dwCurrentState = state;
-                if (!runCardDetection)
+                if (cardDetection != Thread.CurrentThread)
                     break;
 
                 if ((state & (uint)CardReaderState.PRESENT) != 0 && (previous & (uint)CardReaderState.PRESENT) == 0)
                 {
-                    if (OnCardInserted != null)
-                        OnCardInserted();
+                    OnCardInserted?.Invoke();
                 }
                 else if ((state & (uint)CardReaderState.EMPTY) != 0 && (previous & (uint)CardReaderState.PRESENT) != 0)
                 {
-                    if (OnCardRemoved != null)
-                        OnCardRemoved();
+                    OnCardRemoved?.Invoke();
                 }
             }
         }

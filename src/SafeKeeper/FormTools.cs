@@ -257,6 +257,11 @@ namespace SafeKeeper
                         // read the entire book from the smartcard
                         SKData.Logger.LogDebug("[Export] Reading all records from codebook");
                         book = SKData.Smartcard.ReadCardBookData();
+                        if (book == null)
+                        {
+                            MessageBox.Show(Translator.Translate(MessagesStrings.bookerror), Translator.Translate(MessagesStrings.error), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            return;
+                        }
 
                         // serialize the book
                         serializer = new XmlSerializer(typeof(BookRecord[]));
@@ -466,6 +471,8 @@ namespace SafeKeeper
                                             else
                                                 SKData.Smartcard.Book.Records[i] = null;
                                         }
+                                        else
+                                            throw new IOException();
 
                                         ++i;
                                     }
@@ -508,6 +515,7 @@ namespace SafeKeeper
                         if (SKData.Smartcard.WriteLock(!SKData.Smartcard.ReadOnly))
                         {
                             CheckButtons();
+                            UpdateButtons();
                             MessageBox.Show(String.Format(Translator.Translate(MessagesStrings.readonlychange), SKData.Smartcard.ReadOnly ? Translator.Translate(MessagesStrings.readonly_) : Translator.Translate(MessagesStrings.readwrite)), Translator.Translate(MessagesStrings.warning), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
                     }

@@ -154,6 +154,7 @@ namespace SafeKeeper
                 _smartcards[i].CardInserted += OnInsertion.Invoke;
                 _smartcards[i].CardRemoved += OnRemove.Invoke;
                 _smartcards[i].Reader = reader;
+                _readers[i] = reader;
 
                 index = (byte)i;
                 break;
@@ -203,6 +204,8 @@ namespace SafeKeeper
 
         public static void Disconnect()
         {
+            _cardPresent = false;
+
             for (int i = 0; i < _smartcards.Length; i++)
             {
                 if (_smartcards[i] == null)

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using SafeKeeper;
 using SafeKeeper.Encrypt;
 using Dir = SafeKeeper.Dir;
@@ -16,7 +18,7 @@ public class CardTests
     }
 
     /// <summary>
-    /// The reader registered as FormMain.DetectReaders does it.
+    /// The reader registered as FormMain.DetectReaders does it; a reader detected again is already watched.
     /// </summary>
     private static void Watch()
     {
@@ -44,6 +46,7 @@ public class CardTests
         App.Run(() =>
         {
             Watch();
+            Watch();
             Insert();
             Assert.True(SKData.Smartcard.CardAuthenticate(Code("1234"), false));
             Assert.True(SKData.Smartcard.BookRecordUpdate(new BookRecord { Name = "bank", User = "ana", Password = "pässwörd" }, 3));
@@ -62,7 +65,21 @@ public class CardTests
             Assert.Equal(Enumerable.Repeat((byte)7, 300), SKData.Smartcard.FileRead(Dir.File.DF_File));
             Assert.Equal(new byte[] { 1, 2, 3 }, SKData.Smartcard.FileRead(Dir.File.DF_Cert));
             Assert.Equal(303, SKData.CardUsed);
+            Assert.Equal(2, inserted);
+            Assert.Equal(1, removed);
         });
+    }
+
+    [Fact]
+    public void ReaderThatFailsIsAskedAgainWithoutSpinning()
+    {
+        CardBase reader = new Card().CardBase;
+        reader.StartCardEvents("unplugged reader");
+        TimeSpan before = Process.GetCurrentProcess().TotalProcessorTime;
+        Thread.Sleep(1000);
+        TimeSpan used = Process.GetCurrentProcess().TotalProcessorTime - before;
+        reader.StopCardEvents();
+        Assert.True(used.TotalMilliseconds < 250, used + " of processor in a second");
     }
 
     [Fact]
@@ -113,7 +130,9 @@ public class CardTests
     {
         Assert.Equal("a_very_long_file_name_that_.conf", Dir.File.ResizeName("/home/ana/a_very_long_file_name_that_goes_on.conf"));
         Assert.Equal("short.txt", Dir.File.ResizeName("/home/ana/short.txt"));
+        Assert.Equal("a.very_long_extension_that_goes_", Dir.File.ResizeName("/home/ana/a.very_long_extension_that_goes_on"));
         Assert.Equal("Some Very Long Common Name Of Pe", Dir.File.ResizeCertName("CN=Some Very Long Common Name Of Person, O=Org"));
+        Assert.Equal("Some Very Long Common Name Of Pe", Dir.File.ResizeCertName("CN=Some Very Long Common Name Of Person"));
         Assert.Equal("CN=Muoz", Dir.File.ResizeCertName("CN=Muñoz"));
     }
 }

@@ -63,8 +63,7 @@ public class App : MarshalByRefObject
         });
         ui.SetApartmentState(ApartmentState.STA);
         ui.Start();
-        ui.Join();
-        return error;
+        return ui.Join(TimeSpan.FromMinutes(1)) ? error : "the test did not end in a minute";
     }
 
     /// <summary>

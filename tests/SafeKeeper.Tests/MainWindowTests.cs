@@ -58,6 +58,12 @@ public class MainWindowTests
             App.Activate(main);
             Assert.Equal("ana pw True", shown);
             Assert.Equal("new", SKData.Smartcard.ReadCardBookData()[0].Password);
+
+            // the card taken out while the record is open closes it, from the window's thread
+            Control.CheckForIllegalCrossThreadCalls = true;
+            Dialogs.Answer(dialog => TestCard.Remove());
+            App.Activate(main);
+            App.WaitFor(() => CardRemoved(main), "record closed, card removed");
         });
     }
 

@@ -46,6 +46,10 @@ public class ToolsTests
             FormMain main = App.Start(Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"), Dialogs.Pin("1111"), Dialogs.Click("OK"));
             Assert.Equal("Warning: PIN has been blocked.", Dialogs.Seen.Last());
             Assert.False(App.Control<Button>(main, "button_books").Enabled);
+            string file = Path.Combine(App.Folder, "book.codebook");
+            Tools(main, Dialogs.Click("btExport"), Dialogs.Click("OK"), Dialogs.File(file), Dialogs.Pin("secret"), Dialogs.Click("OK"), Dialogs.Click("btExit"), Dialogs.Click("OK"));
+            Assert.Equal("SafeKeeper error: Code book error.", Message(3));
+            Assert.False(File.Exists(file));
             bool changeEnabled = true;
             Tools(main, tools =>
             {
@@ -113,6 +117,16 @@ public class ToolsTests
             App.Raise(main, "OnDragDrop", drop);
             Assert.Equal(new[] { "bank", "mail" }, App.Items(main));
             Assert.Equal("ana", SKData.Smartcard.ReadCardBookData()[1].User);
+
+            // the card put back and its PIN not given: nothing can be written
+            TestCard.Remove();
+            App.WaitFor(() => !App.Control<Button>(main, "button_books").Enabled, "card removed");
+            Dialogs.Answer(Dialogs.Click("btCancel"));
+            TestCard.Insert();
+            App.WaitFor(() => Dialogs.Done, "PIN cancelled");
+            Dialogs.Answer(Dialogs.Click("Yes"), Dialogs.Pin("secret"), Dialogs.Click("OK"));
+            App.Raise(main, "OnDragDrop", drop);
+            Assert.Equal("SafeKeeper error: Unable to import code-book", Message(1));
         });
     }
 

@@ -23,7 +23,7 @@ namespace SafeKeeper.Dir
             if (file.Length > 32)
             {
                 int index = file.IndexOf('.');
-                if (index < 0)
+                if (index < 0 || file.Length - index > 32)
                 {
                     return file.Substring(0, 32);
                 }
@@ -43,7 +43,7 @@ namespace SafeKeeper.Dir
 
             if (Name.Length > 32)
             {
-                Name = certname.Substring(3, certname.IndexOf(',') - 3);
+                Name = certname.Split(',')[0].Substring(3);
 
                 if (Name.Length > 32)
                 {

@@ -46,6 +46,7 @@ namespace SafeKeeper
         {
             RegistryKey runKey = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
             chkRun.Checked = runKey.GetValue(Application.ProductName) != null;
+            runKey.Close();
             chkUpdates.Checked = AppSettings.Default.CheckUpdates;
             chkTip.Checked = AppSettings.Default.ShowTipOnMinimize;
             chkConfirmExit.Checked = AppSettings.Default.ConfirmExit;
@@ -115,6 +116,7 @@ namespace SafeKeeper
             {
                 runKey.DeleteValue(Application.ProductName, false);
             }
+            runKey.Close();
         }
 
         private void buttonapply_Click(object sender, EventArgs e)
