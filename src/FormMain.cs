@@ -1259,7 +1259,7 @@ namespace SafeKeeper
             // 
             button_certificates.Enabled = false;
             button_certificates.Font = new System.Drawing.Font(LocalizedStringLookup.aer<string>(1682280044u, 12328945158914138996ul), 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            button_certificates.Image = Resources.bnb;
+            button_certificates.Image = Resources.files;
             button_certificates.Location = new System.Drawing.Point(281, 3);
             button_certificates.Name = HintReader.괷西羅댥ක끸왚ㄫ<string>(1630378191u, 11837024421980744254ul);
             button_certificates.Size = new System.Drawing.Size(48, 48);
@@ -1271,7 +1271,7 @@ namespace SafeKeeper
             // button_exit
             // 
             button_exit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            button_exit.Image = Resources.bnf;
+            button_exit.Image = Resources.exit;
             button_exit.Location = new System.Drawing.Point(551, 3);
             button_exit.Name = LocalizedStringLookup.aer<string>(668742160u, 15808072932108478741ul);
             button_exit.Size = new System.Drawing.Size(48, 48);
@@ -1282,7 +1282,7 @@ namespace SafeKeeper
             // button_reserved
             // 
             button_reserved.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            button_reserved.Image = Resources.bnk;
+            button_reserved.Image = Resources.reserved;
             button_reserved.Location = new System.Drawing.Point(391, 3);
             button_reserved.Name = LocalizedTextSource.aek<string>(586201107u, 4148916089619058029ul);
             button_reserved.Size = new System.Drawing.Size(46, 48);
@@ -1294,7 +1294,7 @@ namespace SafeKeeper
             // 
             button_tools.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             button_tools.Enabled = false;
-            button_tools.Image = Resources.bno;
+            button_tools.Image = Resources.tools;
             button_tools.Location = new System.Drawing.Point(337, 3);
             button_tools.Name = ErrorTextCatalog.ael<string>(610911547u, 14044474511618907249ul);
             button_tools.Size = new System.Drawing.Size(48, 48);
@@ -1305,7 +1305,7 @@ namespace SafeKeeper
             // button_files
             // 
             button_files.Enabled = false;
-            button_files.Image = Resources.bnb;
+            button_files.Image = Resources.files;
             button_files.Location = new System.Drawing.Point(227, 3);
             button_files.Name = CaptionReader.aeo<string>(697432567u, 2092073876603403168ul);
             button_files.Size = new System.Drawing.Size(48, 48);
@@ -1316,7 +1316,7 @@ namespace SafeKeeper
             // button_books
             // 
             button_books.Enabled = false;
-            button_books.Image = Resources.bmy;
+            button_books.Image = Resources.books;
             button_books.Location = new System.Drawing.Point(173, 3);
             button_books.Name = ChannelTextReader.aet<string>(1423735690u, 11526210603208465797ul);
             button_books.Size = new System.Drawing.Size(48, 48);
@@ -1327,7 +1327,7 @@ namespace SafeKeeper
             // button_help
             // 
             button_help.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            button_help.Image = Resources.bnd;
+            button_help.Image = Resources.help;
             button_help.Location = new System.Drawing.Point(497, 3);
             button_help.Name = ChannelTextReader.aes<string>(347731416u, 6986214426977370834ul);
             button_help.Size = new System.Drawing.Size(48, 48);
@@ -1338,7 +1338,7 @@ namespace SafeKeeper
             // button_settings
             // 
             button_settings.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            button_settings.Image = Resources.bnm;
+            button_settings.Image = Resources.settings;
             button_settings.Location = new System.Drawing.Point(443, 3);
             button_settings.Name = ErrorTextCatalog.ael<string>(631542608u, 16096859044263230071ul);
             button_settings.Size = new System.Drawing.Size(48, 48);
@@ -1349,7 +1349,7 @@ namespace SafeKeeper
             // button_delete
             // 
             button_delete.Enabled = false;
-            button_delete.Image = Resources.bmz;
+            button_delete.Image = Resources.delete;
             button_delete.Location = new System.Drawing.Point(66, 3);
             button_delete.Name = LocalizedStringLookup.aep<string>(1044414528u, 15892897782069988242ul);
             button_delete.Size = new System.Drawing.Size(48, 48);
@@ -1360,7 +1360,7 @@ namespace SafeKeeper
             // button_addfile
             // 
             button_addfile.Enabled = false;
-            button_addfile.Image = Resources.bmx;
+            button_addfile.Image = Resources.add;
             button_addfile.Location = new System.Drawing.Point(12, 3);
             button_addfile.Name = LocalizedStringLookup.aep<string>(1627651182u, 9936419093904296937ul);
             button_addfile.Size = new System.Drawing.Size(48, 48);
@@ -1400,7 +1400,7 @@ namespace SafeKeeper
             // listView_card
             // 
             listView_card.AllowDrop = true;
-            listView_card.BackgroundImage = Resources.bnn;
+            listView_card.BackgroundImage = Resources.background;
             listView_card.BackgroundImageTiled = true;
             listView_card.Dock = System.Windows.Forms.DockStyle.Fill;
             listView_card.LargeImageList = imageBig;
@@ -1493,7 +1493,7 @@ namespace SafeKeeper
             // showToolStripMenuItem
             // 
             showToolStripMenuItem.Font = new System.Drawing.Font(HintReader.aen<string>(851873987u, 7002313617123296699ul), 9F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            showToolStripMenuItem.Image = Resources.bnb;
+            showToolStripMenuItem.Image = Resources.files;
             showToolStripMenuItem.Name = ErrorTextCatalog.aem<string>(2107213073u, 14049064964823929759ul);
             showToolStripMenuItem.Size = new System.Drawing.Size(127, 22);
             showToolStripMenuItem.Text = ChannelTextReader.aeu<string>(1736063031u, 3327900213389482299ul);
@@ -1501,7 +1501,7 @@ namespace SafeKeeper
             // 
             // settingsToolStripMenuItem
             // 
-            settingsToolStripMenuItem.Image = Resources.bno;
+            settingsToolStripMenuItem.Image = Resources.tools;
             settingsToolStripMenuItem.Name = LocalizedTextIndex.aeh<string>(919330209u, 10275514027000694054ul);
             settingsToolStripMenuItem.Size = new System.Drawing.Size(127, 22);
             settingsToolStripMenuItem.Text = HintReader.aen<string>(35589541u, 3642067184871154275ul);
@@ -1514,7 +1514,7 @@ namespace SafeKeeper
             // 
             // exitToolStripMenuItem
             // 
-            exitToolStripMenuItem.Image = Resources.bmz;
+            exitToolStripMenuItem.Image = Resources.delete;
             exitToolStripMenuItem.Name = ChannelTextReader.aeu<string>(424683959u, 15552769137589970951ul);
             exitToolStripMenuItem.Size = new System.Drawing.Size(127, 22);
             exitToolStripMenuItem.Text = HintReader.괷西羅댥ක끸왚ㄫ<string>(1815209452u, 1079325974455569630ul);

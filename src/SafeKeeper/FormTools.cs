@@ -579,7 +579,7 @@ namespace SafeKeeper
             // btReadOnly
             // 
             this.btReadOnly.Anchor = AnchorStyles.None;
-            this.btReadOnly.Image = Properties.Resources.bni;
+            this.btReadOnly.Image = Properties.Resources.read_only;
             this.btReadOnly.ImageAlign = ContentAlignment.TopCenter;
             this.btReadOnly.Location = new Point(3, 200);
             this.btReadOnly.Name = "btReadOnly";
@@ -606,7 +606,7 @@ namespace SafeKeeper
             // btExit
             // 
             this.btExit.Anchor = AnchorStyles.None;
-            this.btExit.Image = Properties.Resources.bnf;
+            this.btExit.Image = Properties.Resources.exit;
             this.btExit.ImageAlign = ContentAlignment.TopCenter;
             this.btExit.Location = new Point(246, 200);
             this.btExit.Name = "btExit";
@@ -620,7 +620,7 @@ namespace SafeKeeper
             // btChangePin
             // 
             this.btChangePin.Anchor = AnchorStyles.None;
-            this.btChangePin.Image = Properties.Resources.bnh;
+            this.btChangePin.Image = Properties.Resources.change_pin;
             this.btChangePin.ImageAlign = ContentAlignment.TopCenter;
             this.btChangePin.Location = new Point(3, 15);
             this.btChangePin.Name = "btChangePin";
@@ -634,7 +634,7 @@ namespace SafeKeeper
             // btUnlockPin
             // 
             this.btUnlockPin.Anchor = AnchorStyles.None;
-            this.btUnlockPin.Image = Properties.Resources.bnp;
+            this.btUnlockPin.Image = Properties.Resources.unlock_pin;
             this.btUnlockPin.ImageAlign = ContentAlignment.TopCenter;
             this.btUnlockPin.Location = new Point(124, 15);
             this.btUnlockPin.Name = "btUnlockPin";
@@ -648,7 +648,7 @@ namespace SafeKeeper
             // btChangePuk
             // 
             this.btChangePuk.Anchor = AnchorStyles.None;
-            this.btChangePuk.Image = Properties.Resources.㶺叓ʐ볗ᄠఁ촉芼;
+            this.btChangePuk.Image = Properties.Resources.change_puk;
             this.btChangePuk.ImageAlign = ContentAlignment.TopCenter;
             this.btChangePuk.Location = new Point(246, 15);
             this.btChangePuk.Name = "btChangePuk";
@@ -662,7 +662,7 @@ namespace SafeKeeper
             // btFormat
             // 
             this.btFormat.Anchor = AnchorStyles.None;
-            this.btFormat.Image = Properties.Resources.bnc;
+            this.btFormat.Image = Properties.Resources.format;
             this.btFormat.ImageAlign = ContentAlignment.TopCenter;
             this.btFormat.Location = new Point(246, 107);
             this.btFormat.Name = "btFormat";
@@ -676,7 +676,7 @@ namespace SafeKeeper
             // btExport
             // 
             this.btExport.Anchor = AnchorStyles.None;
-            this.btExport.Image = Properties.Resources.bna;
+            this.btExport.Image = Properties.Resources.export;
             this.btExport.ImageAlign = ContentAlignment.TopCenter;
             this.btExport.Location = new Point(124, 107);
             this.btExport.Name = "btExport";
@@ -690,7 +690,7 @@ namespace SafeKeeper
             // btImport
             // 
             this.btImport.Anchor = AnchorStyles.None;
-            this.btImport.Image = Properties.Resources.bne;
+            this.btImport.Image = Properties.Resources.import;
             this.btImport.ImageAlign = ContentAlignment.TopCenter;
             this.btImport.Location = new Point(3, 108);
             this.btImport.Name = "btImport";

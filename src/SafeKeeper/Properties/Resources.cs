@@ -33,22 +33,22 @@ namespace SafeKeeper.Properties
             set { resourceCulture = value; }
         }
 
-        internal static Bitmap bmx { get { return (Bitmap)ResourceManager.GetObject("bmx", resourceCulture); } }
-        internal static Bitmap bmy { get { return (Bitmap)ResourceManager.GetObject("bmy", resourceCulture); } }
-        internal static Bitmap bmz { get { return (Bitmap)ResourceManager.GetObject("bmz", resourceCulture); } }
-        internal static Bitmap bna { get { return (Bitmap)ResourceManager.GetObject("bna", resourceCulture); } }
-        internal static Bitmap bnb { get { return (Bitmap)ResourceManager.GetObject("bnb", resourceCulture); } }
-        internal static Bitmap bnc { get { return (Bitmap)ResourceManager.GetObject("bnc", resourceCulture); } }
-        internal static Bitmap bnd { get { return (Bitmap)ResourceManager.GetObject("bnd", resourceCulture); } }
-        internal static Bitmap bne { get { return (Bitmap)ResourceManager.GetObject("bne", resourceCulture); } }
-        internal static Bitmap bnf { get { return (Bitmap)ResourceManager.GetObject("bnf", resourceCulture); } }
-        internal static Bitmap bnh { get { return (Bitmap)ResourceManager.GetObject("bnh", resourceCulture); } }
-        internal static Bitmap bni { get { return (Bitmap)ResourceManager.GetObject("bni", resourceCulture); } }
-        internal static Bitmap bnk { get { return (Bitmap)ResourceManager.GetObject("bnk", resourceCulture); } }
-        internal static Bitmap bnm { get { return (Bitmap)ResourceManager.GetObject("bnm", resourceCulture); } }
-        internal static Bitmap bnn { get { return (Bitmap)ResourceManager.GetObject("bnn", resourceCulture); } }
-        internal static Bitmap bno { get { return (Bitmap)ResourceManager.GetObject("bno", resourceCulture); } }
-        internal static Bitmap bnp { get { return (Bitmap)ResourceManager.GetObject("bnp", resourceCulture); } }
-        internal static Bitmap 㶺叓ʐ볗ᄠఁ촉芼 { get { return (Bitmap)ResourceManager.GetObject("㶺叓ʐ볗ᄠఁ촉芼", resourceCulture); } }
+        internal static Bitmap add { get { return (Bitmap)ResourceManager.GetObject("add", resourceCulture); } }
+        internal static Bitmap books { get { return (Bitmap)ResourceManager.GetObject("books", resourceCulture); } }
+        internal static Bitmap delete { get { return (Bitmap)ResourceManager.GetObject("delete", resourceCulture); } }
+        internal static Bitmap export { get { return (Bitmap)ResourceManager.GetObject("export", resourceCulture); } }
+        internal static Bitmap files { get { return (Bitmap)ResourceManager.GetObject("files", resourceCulture); } }
+        internal static Bitmap format { get { return (Bitmap)ResourceManager.GetObject("format", resourceCulture); } }
+        internal static Bitmap help { get { return (Bitmap)ResourceManager.GetObject("help", resourceCulture); } }
+        internal static Bitmap import { get { return (Bitmap)ResourceManager.GetObject("import", resourceCulture); } }
+        internal static Bitmap exit { get { return (Bitmap)ResourceManager.GetObject("exit", resourceCulture); } }
+        internal static Bitmap change_pin { get { return (Bitmap)ResourceManager.GetObject("change_pin", resourceCulture); } }
+        internal static Bitmap read_only { get { return (Bitmap)ResourceManager.GetObject("read_only", resourceCulture); } }
+        internal static Bitmap reserved { get { return (Bitmap)ResourceManager.GetObject("reserved", resourceCulture); } }
+        internal static Bitmap settings { get { return (Bitmap)ResourceManager.GetObject("settings", resourceCulture); } }
+        internal static Bitmap background { get { return (Bitmap)ResourceManager.GetObject("background", resourceCulture); } }
+        internal static Bitmap tools { get { return (Bitmap)ResourceManager.GetObject("tools", resourceCulture); } }
+        internal static Bitmap unlock_pin { get { return (Bitmap)ResourceManager.GetObject("unlock_pin", resourceCulture); } }
+        internal static Bitmap change_puk { get { return (Bitmap)ResourceManager.GetObject("change_puk", resourceCulture); } }
     }
 }
