@@ -583,7 +583,7 @@ namespace SafeKeeper
                 }
                 i++;
             }
-            DataObject data = new DataObject(DataFormats.FileDrop, (object)fileList);
+            DataObject data = new DataObject(DataFormats.FileDrop, fileList);
             data.SetData(DataFormats.StringFormat, fileList);
             data_in_transit = true;
             this.DoDragDrop(data, DragDropEffects.Move);
@@ -640,7 +640,7 @@ namespace SafeKeeper
             int max_lenght = 0, max_width;
             using (var hourGlass = new HourGlass())
             {
-                label_view.Text = NameNormalizer.afy(Translator.Translate(MessagesStrings.passwords));
+                label_view.Text = NameNormalizer.Normalize(Translator.Translate(MessagesStrings.passwords));
                 button_delete.Enabled = false;
                 listView_card.MultiSelect = true;
                 listView_card.Columns.Clear();
@@ -675,10 +675,10 @@ namespace SafeKeeper
                 }
                 else
                 {
-                    button_addfile.Enabled = listView_card.Items.Count < 50 & !SKData.Smartcard.ReadOnly;
+                    button_addfile.Enabled = listView_card.Items.Count < SKData.BookSize & !SKData.Smartcard.ReadOnly;
                 }
-                SetAction(string.Format(Translator.Translate(MessagesStrings.bookstatus), listView_card.Items.Count, (byte) 50, 50 - listView_card.Items.Count));
-                SetProgress(listView_card.Items.Count, 50);
+                SetAction(string.Format(Translator.Translate(MessagesStrings.bookstatus), listView_card.Items.Count, SKData.BookSize, SKData.BookSize - listView_card.Items.Count));
+                SetProgress(listView_card.Items.Count, SKData.BookSize);
             }
         }
 
@@ -790,7 +790,7 @@ namespace SafeKeeper
         {
             ListViewItem item_file;
             int max_lenght = 0, max_width;
-            label_view.Text = NameNormalizer.afy(Translator.Translate(MessagesStrings.@file));
+            label_view.Text = NameNormalizer.Normalize(Translator.Translate(MessagesStrings.@file));
             button_delete.Enabled = false;
             listView_card.MultiSelect = false;
             listView_card.Columns.Clear();
@@ -826,15 +826,15 @@ namespace SafeKeeper
             {
                 button_addfile.Enabled = false;
             }
-            SetAction(string.Format(Translator.Translate(MessagesStrings.filestatus), SKData.CardUsed, 14384));
-            SetProgress(SKData.CardUsed, 14384);
+            SetAction(string.Format(Translator.Translate(MessagesStrings.filestatus), SKData.CardUsed, SafeKeeper.Dir.File.DirSize));
+            SetProgress(SKData.CardUsed, SafeKeeper.Dir.File.DirSize);
         }
 
         private void ShowCertificates()
         {
             ListViewItem item_certificate;
             int max_lenght = 0, max_width;
-            label_view.Text = NameNormalizer.afy(Translator.Translate(MessagesStrings.certificates));
+            label_view.Text = NameNormalizer.Normalize(Translator.Translate(MessagesStrings.certificates));
             button_delete.Enabled = false;
             listView_card.MultiSelect = false;
             listView_card.Columns.Clear();
@@ -878,8 +878,8 @@ namespace SafeKeeper
         {
             CultureInfo culture;
             DateTimeFormatInfo dateTimeFormat;
-            X509Store local_cert_Windows;
-            X509Certificate2 actual_certificate_edu;
+            X509Store certificate_store;
+            X509Certificate2 certificate;
             byte[] payLoad_file = SKData.Smartcard.FileRead(index);
             if (payLoad_file.Length > 0)
             {
@@ -887,37 +887,37 @@ namespace SafeKeeper
                 {
                     if (Environment.OSVersion.Version.Major >= 6)
                     {
-                        actual_certificate_edu = new X509Certificate2(payLoad_file, string.Empty,
+                        certificate = new X509Certificate2(payLoad_file, string.Empty,
                             X509KeyStorageFlags.UserKeySet | X509KeyStorageFlags.PersistKeySet);
                     }
                     else
                     {
-                        actual_certificate_edu = new X509Certificate2(payLoad_file);
+                        certificate = new X509Certificate2(payLoad_file);
                     }
-                    if (Convert.ToDateTime(actual_certificate_edu.GetExpirationDateString()) < DateTime.Now)
+                    if (Convert.ToDateTime(certificate.GetExpirationDateString()) < DateTime.Now)
                     {
                         culture = CultureInfo.CurrentCulture;
                         dateTimeFormat = (DateTimeFormatInfo) culture.DateTimeFormat.Clone();
-                        MessageBox.Show(Translator.Translate(MessagesStrings.certificateexpired) + string.Format(dateTimeFormat, actual_certificate_edu.GetExpirationDateString(), new object[0]),
+                        MessageBox.Show(Translator.Translate(MessagesStrings.certificateexpired) + string.Format(dateTimeFormat, certificate.GetExpirationDateString(), new object[0]),
                             Translator.Translate(MessagesStrings.warning), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return;
                     }
-                    local_cert_Windows = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-                    local_cert_Windows.Open(OpenFlags.ReadWrite);
-                    if (local_cert_Windows.Certificates.Contains(actual_certificate_edu))
+                    certificate_store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+                    certificate_store.Open(OpenFlags.ReadWrite);
+                    if (certificate_store.Certificates.Contains(certificate))
                     {
                         MessageBox.Show(Translator.Translate(MessagesStrings.certificateexists), Translator.Translate(MessagesStrings.warning),
                             MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     }
                     else
                     {
-                        local_cert_Windows.Add(actual_certificate_edu);
-                        ThumbPrint.Add(actual_certificate_edu.Thumbprint);
-                        MessageBox.Show(Translator.Translate(MessagesStrings.certificateadded) + Environment.NewLine + SafeKeeper.Dir.File.ResizeCertName(actual_certificate_edu.SubjectName.Name),
+                        certificate_store.Add(certificate);
+                        ThumbPrint.Add(certificate.Thumbprint);
+                        MessageBox.Show(Translator.Translate(MessagesStrings.certificateadded) + Environment.NewLine + SafeKeeper.Dir.File.ResizeCertName(certificate.SubjectName.Name),
                             Translator.Translate(MessagesStrings.import), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
-                    local_cert_Windows.Close();
-                    actual_certificate_edu.Reset();
+                    certificate_store.Close();
+                    certificate.Reset();
                 }
                 catch (Exception x)
                 {
@@ -935,19 +935,19 @@ namespace SafeKeeper
 
         private void RemoveCertificates()
         {
-            X509Store local_cert_Windows;
+            X509Store certificate_store;
             if (ThumbPrint.Count == 0) return;
-            local_cert_Windows = new X509Store(StoreName.My);
-            local_cert_Windows.Open(OpenFlags.ReadWrite);
+            certificate_store = new X509Store(StoreName.My);
+            certificate_store.Open(OpenFlags.ReadWrite);
             foreach (var thumbprint in ThumbPrint)
             {
                 try
                 {
-                    X509Certificate2 search_cer = local_cert_Windows.Certificates
+                    X509Certificate2 search_cer = certificate_store.Certificates
                         .Find(X509FindType.FindByThumbprint, thumbprint, false)[0];
                     if (search_cer != null)
                     {
-                        local_cert_Windows.Remove(search_cer);
+                        certificate_store.Remove(search_cer);
                     }
                 }
                 catch
@@ -955,7 +955,7 @@ namespace SafeKeeper
                 }
             }
             ThumbPrint.Clear();
-            local_cert_Windows.Close();
+            certificate_store.Close();
         }
 
         private bool DetectReaders()
@@ -993,53 +993,40 @@ namespace SafeKeeper
 
         public void SetStatus(string status)
         {
-            while (true)
+            if (this.toolStripStatusMain.Owner.InvokeRequired)
             {
-                if (this.toolStripStatusMain.Owner.InvokeRequired)
-                {
-                    this.Invoke(
-                        new StatusHandler(SetStatus), status);
-                }
-                else
-                {
-                    this.toolStripStatusMain.Text = status;
-                }
-                break;
+                this.Invoke(
+                    new StatusHandler(SetStatus), status);
+            }
+            else
+            {
+                this.toolStripStatusMain.Text = status;
             }
         }
 
         public void SetAction(string action)
         {
-            while (true)
+            if (this.toolStripStatusAction.Owner.InvokeRequired)
             {
-                if (this.toolStripStatusAction.Owner.InvokeRequired)
-                {
-                    this.Invoke(
-                        new ActionHandler(SetAction), action);
-                }
-                else
-                {
-                    this.toolStripStatusAction.Text = action;
-                }
-                break;
+                this.Invoke(
+                    new ActionHandler(SetAction), action);
+            }
+            else
+            {
+                this.toolStripStatusAction.Text = action;
             }
         }
 
         public void SetProgress(int value, int total)
         {
-            while (true)
-            {
-                toolStripProgressStatus.Value = 0;
-                toolStripProgressStatus.Maximum = total;
-                break;
-            }
+            toolStripProgressStatus.Value = 0;
+            toolStripProgressStatus.Maximum = total;
             toolStripProgressStatus.Value = value;
             this.Update();
         }
 
         private bool SmartCardServiceRunning()
         {
-            bool isRunning = false;
             ServiceController service = new ServiceController(LocalizedStringLookup.aeq<string>(1608714167u, 7862692430709835199ul));
             if (service.Status == ServiceControllerStatus.Running)
             {
@@ -1060,8 +1047,7 @@ namespace SafeKeeper
                 return false;
             }
             Thread.Sleep(1000);
-            isRunning = SmartCardServiceRunning();
-            return isRunning;
+            return SmartCardServiceRunning();
         }
 
         private void OnCardExtracted()
@@ -1169,13 +1155,9 @@ namespace SafeKeeper
 
         protected override void Dispose(bool disposing)
         {
-            while (true)
+            if (disposing)
             {
-                if (disposing)
-                {
-                    components?.Dispose();
-                }
-                break;
+                components?.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -145,7 +145,7 @@ namespace SafeKeeper.Tools
     /// </summary>
     public static class NameNormalizer
     {
-        public static string afy(string name)
+        public static string Normalize(string name)
         {
             return name.Trim();
         }
