@@ -40,7 +40,7 @@ namespace SafeKeeper
         /// <summary>
         /// Click for changing the user PIN.
         /// </summary>
-        private void OnChangePinDoubleClick(object sender, EventArgs e)
+        private void OnChangePinClick(object sender, EventArgs e)
         {
             SKData.Smartcard.ChangePinPuk(false);
         }
@@ -200,7 +200,6 @@ namespace SafeKeeper
         private void OnExportClick(object sender, EventArgs e)
         {
             BookRecord[] book;
-            HourGlass hourGlass;
             XmlSerializer serializer;
 
             RijndaelManaged rj = null;
@@ -211,44 +210,31 @@ namespace SafeKeeper
             MessageBox.Show(Translator.Translate(MessagesStrings.passwordexport), Translator.Translate(MessagesStrings.confirm), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
 
-            SaveFileDialog save = new SaveFileDialog();
-            try
+            using (SaveFileDialog save = new SaveFileDialog())
             {
                 // read last path from settings
                 try { save.InitialDirectory = AppSettings.Default.LastPath; }
                 catch { save.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); }
 
                 // ask for a destination file
-                while (true)
-                {
-                    save.Title = Translator.Translate(MessagesStrings.codebookexport);
-                    save.Filter = "CodeBook files (*.codebook)|*.codebook";
-                    save.FilterIndex = 1;
-                    save.ValidateNames = true;
-                    // if pressed ok
-                    if (save.ShowDialog() == DialogResult.OK)
-                        break;
-                    // if operation cancelled, return
-                    else
-                        return;
-                }
+                save.Title = Translator.Translate(MessagesStrings.codebookexport);
+                save.Filter = "CodeBook files (*.codebook)|*.codebook";
+                save.FilterIndex = 1;
+                save.ValidateNames = true;
+                // if operation cancelled, return
+                if (save.ShowDialog() != DialogResult.OK)
+                    return;
 
 
                 // ask for password
                 using (FormPin fp = new FormPin(true))
                 {
-                    while (true)
-                    {
-                        fp.Alfanumeric = true;
-                        fp.SetTitle(Translator.Translate(MessagesStrings.passwordforfile), Translator.Translate(MessagesStrings.password));
-                        if (fp.ShowDialog(this) == DialogResult.Yes)
-                            break;
-                        else
-                            return;
-                    }
+                    fp.Alfanumeric = true;
+                    fp.SetTitle(Translator.Translate(MessagesStrings.passwordforfile), Translator.Translate(MessagesStrings.password));
+                    if (fp.ShowDialog(this) != DialogResult.Yes)
+                        return;
 
-                    hourGlass = new HourGlass();
-                    try
+                    using (var hourGlass = new HourGlass())
                     {
                         // update last used path in settings
                         AppSettings.Default.LastPath = Path.GetDirectoryName(save.FileName);
@@ -277,49 +263,36 @@ namespace SafeKeeper
                                 // create the file
                                 using (FileStream fs = new FileStream(save.FileName, FileMode.Create))
                                 {
-                                    while (true)
-                                    {
-                                        // create the crypto instance
-                                        rj = new RijndaelManaged();
-                                        bv = new byte[SK1032.TRANSPORT_KEY.Length];
+                                    // create the crypto instance
+                                    rj = new RijndaelManaged();
+                                    bv = new byte[SK1032.TRANSPORT_KEY.Length];
 
-                                        // start from the transport key
-                                        Array.Copy(SK1032.TRANSPORT_KEY, 0, bv, 0, SK1032.TRANSPORT_KEY.Length);
+                                    // start from the transport key
+                                    Array.Copy(SK1032.TRANSPORT_KEY, 0, bv, 0, SK1032.TRANSPORT_KEY.Length);
 
-                                        // overlay the password bytes on the key
-                                        Array.Copy(fp.Pin, 0, bv, 0, fp.Pin.Length);
+                                    // overlay the password bytes on the key
+                                    Array.Copy(fp.Pin, 0, bv, 0, fp.Pin.Length);
 
-                                        // create the encryption stream
-                                        cs = new CryptoStream(fs, rj.CreateEncryptor(bv, bv), CryptoStreamMode.Write);
+                                    // create the encryption stream
+                                    cs = new CryptoStream(fs, rj.CreateEncryptor(bv, bv), CryptoStreamMode.Write);
 
-                                        // write the data from memory stream
-                                        byte[] b = ms.ToArray();
-                                        cs.Write(b, 0, b.Length);
-                                        cs.Flush();
+                                    // write the data from memory stream
+                                    byte[] b = ms.ToArray();
+                                    cs.Write(b, 0, b.Length);
+                                    cs.Flush();
 
-                                        // destroy references - close streams
-                                        ms.Close();
-                                        cs.Close();
-                                        fs.Close();
+                                    // destroy references - close streams
+                                    ms.Close();
+                                    cs.Close();
+                                    fs.Close();
 
-                                        // show export finish message
-                                        MessageBox.Show(String.Format(Translator.Translate(MessagesStrings.codebookexported2), save.FileName), Translator.Translate(MessagesStrings.export), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                                        break;
-                                    }
+                                    // show export finish message
+                                    MessageBox.Show(String.Format(Translator.Translate(MessagesStrings.codebookexported2), save.FileName), Translator.Translate(MessagesStrings.export), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                 }
                             }
                         }
                     }
-                    finally
-                    {
-                        hourGlass.Dispose();
-                    }
                 }
-            }
-            finally
-            {
-                if(save!=null)
-                    save.Dispose();
             }
         }
 
@@ -332,33 +305,21 @@ namespace SafeKeeper
         private void OnImportClick(object sender, EventArgs e)
         {
             // ask for file name
-            OpenFileDialog open = new OpenFileDialog();
-            try
+            using (OpenFileDialog open = new OpenFileDialog())
             {
                 // read last path from settings
                 try { open.InitialDirectory = AppSettings.Default.LastPath; }
                 catch { open.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments); }
 
                 // import operation
-                while (true)
-                {
-                    open.Filter = "CodeBook files (*.codebook)|*.codebook";
-                    open.FilterIndex = 1;
-                    open.ValidateNames = true;
-                    // select file
-                    if (open.ShowDialog() == DialogResult.OK)
-                        break;
-                    // if cancel, return
-                    else
-                        return;
-                }
+                open.Filter = "CodeBook files (*.codebook)|*.codebook";
+                open.FilterIndex = 1;
+                open.ValidateNames = true;
+                // select file, if cancel, return
+                if (open.ShowDialog() != DialogResult.OK)
+                    return;
 
                 ImportCodeBook(open.FileName);
-            }
-            finally
-            {
-                if (open != null)
-                    open.Dispose();
             }
         }
 
@@ -385,19 +346,13 @@ namespace SafeKeeper
             using (FormPin fpp = new FormPin(true))
             {
                 // ask for the file password
-                while (true)
-                {
-                    fpp.Alfanumeric = true;
-                    fpp.SetTitle(Translator.Translate(MessagesStrings.passwordforfile), Translator.Translate(MessagesStrings.password));
-                    if (fpp.ShowDialog(this) == DialogResult.Yes)
-                        break;
-                    // pressed cancel return
-                    else
-                        return;
-                }
+                fpp.Alfanumeric = true;
+                fpp.SetTitle(Translator.Translate(MessagesStrings.passwordforfile), Translator.Translate(MessagesStrings.password));
+                // pressed cancel return
+                if (fpp.ShowDialog(this) != DialogResult.Yes)
+                    return;
 
-                HourGlass hourGlass = new HourGlass();
-                try
+                using (var hourGlass = new HourGlass())
                 {
                     // update last used path in settings
                     while (true)
@@ -407,7 +362,7 @@ namespace SafeKeeper
 
                         try
                         {
-                            BookRecord[] recordsbook = new BookRecord[50];
+                            BookRecord[] recordsbook = new BookRecord[SKData.BookSize];
 
                             // open file for reading
                             using (FileStream fs = new FileStream(file, FileMode.Open))
@@ -416,54 +371,45 @@ namespace SafeKeeper
                                 {
                                     using (StreamWriter fileWriter = new StreamWriter(tmpStr))
                                     {
-                                        while (true)
-                                        {
-                                            RijndaelManaged rj = new RijndaelManaged();
-                                            byte[] bv = new byte[SK1032.TRANSPORT_KEY.Length];
+                                        RijndaelManaged rj = new RijndaelManaged();
+                                        byte[] bv = new byte[SK1032.TRANSPORT_KEY.Length];
 
-                                            // start from the transport key
-                                            Array.Copy(SK1032.TRANSPORT_KEY, 0, bv, 0, SK1032.TRANSPORT_KEY.Length);
+                                        // start from the transport key
+                                        Array.Copy(SK1032.TRANSPORT_KEY, 0, bv, 0, SK1032.TRANSPORT_KEY.Length);
 
-                                            // overlay the password bytes on the key
-                                            Array.Copy(fpp.Pin, 0, bv, 0, fpp.Pin.Length);
+                                        // overlay the password bytes on the key
+                                        Array.Copy(fpp.Pin, 0, bv, 0, fpp.Pin.Length);
 
-                                            CryptoStream cs = new CryptoStream(fs, rj.CreateDecryptor(bv, bv), CryptoStreamMode.Read);
+                                        CryptoStream cs = new CryptoStream(fs, rj.CreateDecryptor(bv, bv), CryptoStreamMode.Read);
 
-                                            // read all data from file
-                                            byte[] b = new byte[fs.Length];
-                                            int read = cs.Read(b, 0, (int)fs.Length);
+                                        // read all data from file
+                                        byte[] b = new byte[fs.Length];
+                                        int read = cs.Read(b, 0, (int)fs.Length);
 
-                                            // save decrypted bytes
-                                            tmpStr.Write(b, 0, read);
+                                        // save decrypted bytes
+                                        tmpStr.Write(b, 0, read);
 
-                                            // create the xml serializer object
-                                            XmlSerializer serializer = new XmlSerializer(typeof(BookRecord[]));
+                                        // create the xml serializer object
+                                        XmlSerializer serializer = new XmlSerializer(typeof(BookRecord[]));
 
-                                            // desserialize the memory stream to the records book
-                                            tmpStr.Position = 0;
-                                            recordsbook = (BookRecord[])serializer.Deserialize(tmpStr);
+                                        // desserialize the memory stream to the records book
+                                        tmpStr.Position = 0;
+                                        recordsbook = (BookRecord[])serializer.Deserialize(tmpStr);
 
-                                            // close streams
-                                            cs.Flush();
-                                            tmpStr.Close();
-                                            cs.Close();
-                                            fs.Close();
+                                        // close streams
+                                        cs.Flush();
+                                        tmpStr.Close();
+                                        cs.Close();
+                                        fs.Close();
 
-                                            SKData.MainForm.SetAction(Translator.Translate(MessagesStrings.import));
-                                            break;
-                                        }
+                                        SKData.MainForm.SetAction(Translator.Translate(MessagesStrings.import));
                                     }
 
                                     SKData.MainForm.SetProgress(0, recordsbook.Length);
 
-                                    i = 0;
-
-                                    while (true)
+                                    // stop after the last cell
+                                    for (i = 0; i < SKData.BookSize; i++)
                                     {
-                                        // stop after the last cell
-                                        if (i >= 50)
-                                            break;
-
                                         if (SKData.Smartcard.BookRecordUpdate(recordsbook[i], i))
                                         {
                                             if (recordsbook[i] != null)
@@ -473,8 +419,6 @@ namespace SafeKeeper
                                         }
                                         else
                                             throw new IOException();
-
-                                        ++i;
                                     }
 
                                     SKData.MainForm.RefreshBook();
@@ -493,10 +437,6 @@ namespace SafeKeeper
                             break;
                         }
                     }
-                }
-                finally
-                {
-                    hourGlass.Dispose();
                 }
             }
         }
@@ -629,7 +569,7 @@ namespace SafeKeeper
             this.btChangePin.Text = "";
             this.btChangePin.TextAlign = ContentAlignment.BottomCenter;
             this.btChangePin.UseVisualStyleBackColor = true;
-            this.btChangePin.Click += new EventHandler(this.OnChangePinDoubleClick);
+            this.btChangePin.Click += new EventHandler(this.OnChangePinClick);
             // 
             // btUnlockPin
             // 
