@@ -28,11 +28,11 @@ namespace SafeKeeper
                 if (value != Enabled)
                 {
                     Cursor.Current = value ? Cursors.WaitCursor : Cursors.Arrow;
-                    Form mainLoop = Form.ActiveForm;
-                    if (mainLoop != null)
+                    Form activeForm = Form.ActiveForm;
+                    if (activeForm != null)
                     {
-                        if (!mainLoop.IsDisposed && mainLoop.Handle != IntPtr.Zero)
-                            SendMessage(mainLoop.Handle, 0x0020, mainLoop.Handle, (IntPtr)1);
+                        if (!activeForm.IsDisposed && activeForm.Handle != IntPtr.Zero)
+                            SendMessage(activeForm.Handle, 0x0020, activeForm.Handle, (IntPtr)1);
                     }
                 }
             }

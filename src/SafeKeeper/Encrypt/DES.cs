@@ -17,17 +17,16 @@ namespace SafeKeeper.Encrypt
                 provider.Mode = CipherMode.ECB;
                 provider.Padding = PaddingMode.None;
                 provider.Key = key;
-                CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(), CryptoStreamMode.Write);
-                BinaryWriter cryptoStream = new BinaryWriter(stream2);
-                cryptoStream.Write(originalString);
-                cryptoStream.Flush();
+                CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateEncryptor(), CryptoStreamMode.Write);
+                BinaryWriter writer = new BinaryWriter(cryptoStream);
+                writer.Write(originalString);
+                writer.Flush();
                 array = stream.ToArray();
                 stream.Flush();
                 return array;
             }
             if (key.Length == 0x10)
             {
-                byte[] rgbIV = new byte[8];
                 TripleDES package = TripleDES.Create();
                 TripleDESCryptoServiceProvider tripleProvider = package as TripleDESCryptoServiceProvider;
                 tripleProvider.Mode = CipherMode.ECB;
@@ -37,9 +36,9 @@ namespace SafeKeeper.Encrypt
                 // set the two keys on the three DES stages, weak keys included
                 foreach (string stage in new string[] { "E1", "D2", "E3" })
                 {
-                    object obj2 = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
+                    object stageTransform = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
                     object[] parameters = new object[] { key.Skip(stage[1] == '2' ? 8 : 0).Take(8).ToArray() };
-                    method.Invoke(obj2, parameters);
+                    method.Invoke(stageTransform, parameters);
                 }
                 array = transform.TransformFinalBlock(originalString, 0, 8);
             }
@@ -56,13 +55,12 @@ namespace SafeKeeper.Encrypt
                 provider.Mode = CipherMode.ECB;
                 provider.Padding = PaddingMode.None;
                 provider.Key = key;
-                CryptoStream stream3 = new CryptoStream(stream, provider.CreateDecryptor(), CryptoStreamMode.Read);
-                BinaryReader reader = new BinaryReader(stream3);
+                CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateDecryptor(), CryptoStreamMode.Read);
+                BinaryReader reader = new BinaryReader(cryptoStream);
                 return reader.ReadBytes(cryptedString.Length);
             }
             if (key.Length == 0x10)
             {
-                byte[] rgbIV = new byte[8];
                 TripleDES package = TripleDES.Create();
                 TripleDESCryptoServiceProvider tripleProvider = package as TripleDESCryptoServiceProvider;
                 tripleProvider.Mode = CipherMode.ECB;
@@ -72,9 +70,9 @@ namespace SafeKeeper.Encrypt
                 // set the two keys on the three DES stages, weak keys included
                 foreach (string stage in new string[] { "D1", "E2", "D3" })
                 {
-                    object obj2 = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
+                    object stageTransform = transform.GetType().GetField(stage, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transform);
                     object[] parameters = new object[] { key.Skip(stage[1] == '2' ? 8 : 0).Take(8).ToArray() };
-                    method.Invoke(obj2, parameters);
+                    method.Invoke(stageTransform, parameters);
                 }
                 buffer = transform.TransformFinalBlock(cryptedString, 0, 8);
             }
